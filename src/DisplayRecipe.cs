@@ -39,6 +39,7 @@ public class DisplayRecipe : MonoBehaviour
                 if (ingredient == null) {
                     sprite.enabled = false;
                 } else {
+                    sprite.enabled = true;
                     sprite.atlas    = ingredient.baseItem.iconAtlas;
                     sprite.spriteName = ingredient.baseItem.iconName;
                     count = ingredient.count;

@@ -131,8 +131,8 @@ public class PlayerHealth : MonoBehaviour {
             soundSource.audio.clip = damageSounds[Random.Range(0,damageSounds.Length)];
             soundSource.audio.Play();
         }
-        // Receivers get the hit scaled by 0.01 as a double, e.g. -5 arrives as -0.05.
-        BroadcastMessage("GetHit",adj*0.01);
+        // Receivers get the hit scaled by 0.01 as a float, e.g. -5 arrives as -0.05.
+        BroadcastMessage("GetHit",adj*0.01f);
         if(!guiShaking.shake)
         {
             StartCoroutine(GUIShake());

@@ -186,7 +186,7 @@ public class StatsCollector : MonoBehaviour
     {
         if (experience.skillPoints > 0)
         {
-            GameObject.FindWithTag("Player").SendMessage("AddjustMaxMana", 10);
+            GameObject.FindWithTag("Player").SendMessage("AddjustMaxMana", 10f);
             experience.skillPoints -= 1;
             CollectStats();
         }
