@@ -66,6 +66,11 @@ public class BlockLoot : MonoBehaviour {
 		}
 	}
 
+	// The loot's root answers its own DestroyLoot, sent once it reached the player.
+	void DestroyLoot(){
+		Destroy(gameObject);
+	}
+
 	bool flyToPlayer;
 	// Update is called once per frame
 	void Update () {

@@ -17,11 +17,11 @@ public class DisplayCreativeItem : MonoBehaviour
 		baseItem = item;
 		icon.atlas = item.iconAtlas;
 		icon.spriteName = item.iconName;
-		OnCultureChange(item);
+		OnCultureChange();
 	}
 	
-	public void OnCultureChange (InvBaseItem item) {
-		name.text = Language.Get(item.name, "Sheet1", this);
+	public void OnCultureChange () {
+		name.text = Language.Get(baseItem.name, "Sheet1", this);
 	}
 	
 	public void OnClick(){

@@ -53,7 +53,7 @@ public class FPSInputController : MonoBehaviour
 		if(directionVector != Vector3.zero)
 			motor.SetInputMoveDirection (playerCamera.rotation * directionVector);
 		else
-			directionVector = Vector3.zero;
+			motor.SetInputMoveDirection (Vector3.zero);
 		
 		// The on-screen jump button is optional; holding either source keeps jump pressed.
 		motor.SetInputJump (Input.GetButton ("Jump") || (jumpButton != null? jumpButton.pressed : false)); //cek button or jump button

@@ -28,7 +28,7 @@ public class IAPManager : MonoBehaviour {
     }
 
     public bool isProvisioned(string seed) {
-        return true;
+        return Array.IndexOf(PlayerPrefs.GetString(ProvisionKey, string.Empty).Split(','), hash(seed)) >= 0;
     }
 
     public void provisionKey(string seed) {

@@ -51,8 +51,15 @@ public class WorldManager : MonoBehaviour
 		return result;
 	}
 
+	// Each world is a folder under Root, named by its sanitized name.
+	string Root { get { return Path.Combine(Application.persistentDataPath, "Worlds"); } }
+
+	DirectoryInfo Folder(string name){
+		return new DirectoryInfo(Path.Combine(Root, SanitizeName(name)));
+	}
+
 	public IWorldPersistence Create(string name, string seed, string mode){
-		var memoryWorldPersistence = new MemoryWorldPersistence(seed);
+		var memoryWorldPersistence = FSWorldPersistence.Create(Folder(name), seed);
 		// "mode" is the key that exploringMode compares with "Exploring".
 		memoryWorldPersistence.Save("mode", mode);
 		return memoryWorldPersistence; 
@@ -60,7 +67,7 @@ public class WorldManager : MonoBehaviour
 
 	public IWorldPersistence Load(string name)
 	{
-		return new MemoryWorldPersistence(name);
+		return new FSWorldPersistence(Folder(name));
 	}
 
     /// <summary>
@@ -91,11 +98,19 @@ public class WorldManager : MonoBehaviour
 
     public List<WorldDescription> List()
     {
-        return new List<WorldDescription>();
+        var list = new List<WorldDescription>();
+        foreach (DirectoryInfo d in Directory.CreateDirectory(Root).GetDirectories()) {
+            string seed = getSeed(d);
+            if (seed != null)
+                list.Add(new WorldDescription { name = d.Name, path = d.FullName, seed = seed, exploringMode = exploringMode(d), lastAccessTime = d.LastAccessTime, provisioned = iap.isProvisioned(seed) });
+        }
+        return list;
     }
 
+    // Throws when the world does not exist.
     public void Delete(string name)
     {
+        Folder(name).Delete(true);
     }
 
     static bool IsFull() { return false; }

@@ -1,0 +1,14 @@
+using Behave.Runtime;
+
+/// <summary>
+/// Behaviour trees of the angry wild creatures (built by BehaviourTrees).
+/// </summary>
+public static class BLBehaviourLibraryWildAngry
+{
+	public enum TreeType { Wander, Hostile }
+
+	public static Tree InstantiateTree(TreeType type, IAgent agent)
+	{
+		return BehaviourTrees.Build(type.ToString(), agent);
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// The character's collider: an ellipsoid with radii `extents` around position + `center` (by
+/// default 0.6 wide and 1.8 high, standing on the object's position), moved as its box is.
+/// </summary>
+public class EllipseCharacterController : AABBCharacterController {
+	public EllipseCharacterController() {
+		center = new Vector3(0, 0.9f, 0);
+		extents = new Vector3(0.3f, 0.9f, 0.3f);
+	}
+
+	protected override bool Overlaps(Vector3 c, int x, int y, int z) {
+		float dx = (c.x - Mathf.Clamp(c.x, x, x + 1)) / extents.x;
+		float dy = (c.y - Mathf.Clamp(c.y, y, y + 1)) / extents.y;
+		float dz = (c.z - Mathf.Clamp(c.z, z, z + 1)) / extents.z;
+		return dx * dx + dy * dy + dz * dz < 1;
+	}
+}
