@@ -34,15 +34,15 @@ public static class BehaviourTrees
 			new Decorator("WhilePlayerNotInRange", Wander(), "", PlayerRange));
 	}
 
-	// Take off, fly random directions for a while, land, rest, turn.
+	// Rest on the ground, turn, take off, fly random directions for a while, land.
 	static Node Fly()
 	{
 		return new Sequence(
+			new Action("Wait", "rest", 3f),
+			new Action("RandomRotate"),
 			new Action("Fly"),
 			new Selector(new Decorator("Duration", new Action("FlyRandomDir", "", 0.5f), "fly", 5f),
-				new Decorator("IfFlying", new Action("StopFlying"))),
-			new Action("Wait", "rest", 3f),
-			new Action("RandomRotate"));
+				new Decorator("IfFlying", new Action("StopFlying"))));
 	}
 
 	static Node Death()

@@ -118,14 +118,3 @@ public static class vp_ComponentPreset
 		return f[0];
 	}
 }
-
-namespace UnityEngine
-{
-	// Unity's text asset, the form a preset takes in Resources (only vp_ComponentPreset reads one).
-	public class TextAsset : Object
-	{
-		public string text { get; private set; }
-
-		public TextAsset(string text) { this.text = text; }
-	}
-}

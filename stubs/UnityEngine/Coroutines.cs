@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -77,7 +76,7 @@ namespace UnityEngine
 
 		bool Ready(Phase phase)
 		{
-			if (owner.destroyed || !owner.gameObject.activeSelfFlag) done = true;
+			if (owner.destroyed || !owner.gameObject.activeSelfFlag || !owner.gameObject.InScene) done = true;
 			if (done) return false;
 			if (wait is WaitForEndOfFrame) return phase == Phase.EndOfFrame;
 			if (phase != Phase.Update || yieldFrame == Time.frameCount) return false;
@@ -109,13 +108,11 @@ namespace UnityEngine
 	// Reads a local file ("file://" path) at once; other URLs end with an error.
 	public sealed class WWW
 	{
-		public readonly string url;
 		public readonly byte[] bytes = new byte[0];
 		public readonly string error;
 
 		public WWW(string url)
 		{
-			this.url = url;
 			try {
 				bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url);
 			} catch (Exception e) {
@@ -123,8 +120,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isDone { get { return true; } }
-		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 	}
 }

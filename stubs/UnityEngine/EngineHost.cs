@@ -190,9 +190,12 @@ namespace UnityEngine
 			lock (componentTypes) {
 				Type found;
 				if (componentTypes.TryGetValue(className, out found)) return found;
-				foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-					foreach (Type t in a.GetTypes())
+				foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
+					Type[] types;
+					try { types = a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException) { continue; }
+					foreach (Type t in types)
 						if (t.Name == className && typeof(Component).IsAssignableFrom(t) && (t.Namespace == null || t.Namespace == "UnityEngine")) found = t;
+				}
 				return componentTypes[className] = found;
 			}
 		}

@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using Blocksters.MathLib;
+using Blocksters.Terrain.chunk;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Creatures (jobs 26-29): behaviour trees, death, spawning, FollowController and EnemyAttack.</summary>
+public class CreatureTests : IDisposable
+{
+	TerrainLoader terrain;
+	PlayerHealth player;
+
+	public CreatureTests() { EngineHost.Reset(); }
+	public void Dispose() { EngineHost.Reset(); }
+
+	/// <summary>The player at pos, on a started terrain with a rock floor at y 59 (x, z -8..8) far above its hills.</summary>
+	void World(Vector3 pos)
+	{
+		GameObject go = new GameObject("Player");
+		go.tag = "Player";
+		go.transform.position = pos;
+		player = Scene.Health(go, Scene.Settings());
+		terrain = Scene.Terrain(go.transform);
+		for (int x = -8; x <= 8; x++)
+			for (int z = -8; z <= 8; z++)
+				terrain.world[x, 59, z] = new Block(BlockTypes.Rock);
+	}
+
+	/// <summary>A creature (Health with its bar and labels, AICharacterMotor) facing +z at pos.</summary>
+	static GameObject Creature(Vector3 pos)
+	{
+		GameObject go = new GameObject("Wolf");
+		go.transform.position = pos;
+		Health health = go.AddComponent<Health>();
+		health.maxHealth = health.curHealth = 100;
+		health.barObject = new GameObject("Bar");
+		health.barObject.AddComponent<UIWidget>();
+		health.HPLabel = new GameObject("HP").AddComponent<UILabel>();
+		health.NameLabel = new GameObject("Name").AddComponent<UILabel>();
+		health.NameLabel.text = "Wolf";
+		go.AddComponent<AICharacterMotor>().lookat = Quaternion.identity;
+		return go;
+	}
+
+	static BehaviourController Ai(Vector3 pos, BehaviourController.LibraryType library, string tree)
+	{
+		BehaviourController ai = Creature(pos).AddComponent<BehaviourController>();
+		ai.libraryType = library;
+		ai.tree = tree;
+		ai.attackDamage = 10;
+		ai.experienceGain = 10;
+		return ai;
+	}
+
+	[Fact]
+	public void AWanderingCreatureWalksAndTurns()
+	{
+		World(new Vector3(0.5f, 60, -6));
+		BehaviourController ai = Ai(new Vector3(0.5f, 60, 0.5f), BehaviourController.LibraryType.Terrestrial, "Wander");
+		EngineHost.Run(0.1f);
+		Vector3 start = ai.transform.position;
+		Quaternion facing = ai.transform.rotation;
+		EngineHost.Run(1);
+		Assert.True(new Vector3(ai.transform.position.x - start.x, 0, ai.transform.position.z - start.z).magnitude > 1);
+		Assert.True(Quaternion.Angle(facing, ai.transform.rotation) > 1);
+	}
+
+	[Fact]
+	public void AHostileCreatureInRangeAttacksThePlayer()
+	{
+		World(new Vector3(0.5f, 60, 2.5f));
+		Ai(new Vector3(0.5f, 60, 0.5f), BehaviourController.LibraryType.Wild, "Hostile");
+		EngineHost.Run(0.5f);
+		Assert.Equal(90, player.curHealth);
+	}
+
+	public class KillLog : MonoBehaviour
+	{
+		public List<string> kills = new List<string>();
+		void GetKilled(string name) { kills.Add(name); }
+	}
+
+	[Fact]
+	public void AtZeroHealthItDiesGivesExperienceTellsTheQuestsAndDropsLoot()
+	{
+		World(new Vector3(0.5f, 60, -6));
+		Experience experience = player.gameObject.AddComponent<Experience>();
+		experience.enabled = false;
+		experience.label = new GameObject("Level").AddComponent<UILabel>();
+		experience.expBar = new GameObject("Bar");
+		GameObject quests = new GameObject("Quests");
+		quests.tag = "Quests";
+		KillLog log = quests.AddComponent<KillLog>();
+		GameObject loot = new GameObject("Loot");
+		Loot lootItem = loot.AddComponent<Loot>();
+		lootItem.enabled = false;
+		lootItem.countLabel = loot.AddComponent<UILabel>();
+		EngineHost.MakePrefab(loot);
+		BehaviourController ai = Ai(new Vector3(0.5f, 60, 0.5f), BehaviourController.LibraryType.Terrestrial, "Wander");
+		ai.GetComponent<Health>().loot = new[] { new Health.LootDrop { prefab = loot, count = 1 } };
+		EngineHost.Run(0.2f);
+		ai.GetComponent<Health>().AddjustCurrentHealth(-100);
+		EngineHost.Run(0.3f);
+		Assert.True(ai == null);
+		Assert.Equal(10, experience.curExp);
+		Assert.Equal(new[] { "Wolf" }, log.kills);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(Loot)));
+	}
+
+	[Fact]
+	public void ABirdRestsFliesAndLands()
+	{
+		World(new Vector3(0.5f, 60, -6));
+		BehaviourController bird = Ai(new Vector3(0.5f, 60, 0.5f), BehaviourController.LibraryType.Byrds, "Fly");
+		AICharacterMotor motor = bird.GetComponent<AICharacterMotor>();
+		EngineHost.Run(3.5f);
+		Assert.True(motor.flying.flying);
+		Vector3 start = bird.transform.position;
+		EngineHost.Run(1);
+		Assert.True(Vector3.Distance(start, bird.transform.position) > 5);
+		EngineHost.Run(4);
+		Assert.False(motor.flying.flying);
+	}
+
+	MOBManagement Spawning(int limit)
+	{
+		World(new Vector3(0.5f, 60, -6));
+		GameObject mob = new GameObject("Mob");
+		mob.AddComponent<AICharacterMotor>().lookat = Quaternion.identity;
+		EngineHost.MakePrefab(mob);
+		MOBManagement mobs = GameObject.FindGameObjectWithTag("MOBManager").AddComponent<MOBManagement>();
+		mobs.mobs = new[] { mob };
+		mobs.terrain = terrain;
+		mobs.limit = limit;
+		return mobs;
+	}
+
+	[Fact]
+	public void ASpawnerInALoadedChunkSpawnsACreatureThatGoesWithTheChunk()
+	{
+		MOBManagement mobs = Spawning(3);
+		GameObject dot = new GameObject("Dot");
+		EngineHost.MakePrefab(dot);
+		terrain.chunkPrefab.redSpawnerDot = dot;
+		terrain.world[4, 60, 4] = new Block(BlockTypes.MonsterSpawner);
+		EngineHost.Run(2);
+		Assert.Equal(1, mobs.transform.childCount);
+		Vector3 pos = mobs.GetComponentInChildren<AICharacterMotor>().transform.position;
+		Assert.InRange(pos.x, 3, 6);
+		Assert.InRange(pos.z, 3, 6);
+		terrain.OnChunkDropped(new Chunk(new Vector3i(0, 48, 0)));
+		EngineHost.Run(1);
+		Assert.Equal(0, mobs.transform.childCount);
+	}
+
+	[Fact]
+	public void ASpawnerKeepsToItsLimitOfLiveCreatures()
+	{
+		MOBManagement mobs = Spawning(2);
+		var spawner = new MOBManagement.SpawnParams { mobId = 0, spawnerPos = new Vector3i(0, 59, 0) };
+		for (int i = 0; i < 3; i++)
+			mobs.SendMessage("TrySpawn", spawner);
+		Assert.Equal(2, mobs.transform.childCount);
+		UnityEngine.Object.Destroy(mobs.GetComponentInChildren<AICharacterMotor>().gameObject);
+		EngineHost.Step(0.02f);
+		mobs.SendMessage("TrySpawn", spawner);
+		mobs.SendMessage("TrySpawn", new MOBManagement.SpawnParams { mobId = 0, spawnerPos = new Vector3i(4, 59, 4) });
+		Assert.Equal(3, mobs.transform.childCount);
+	}
+
+	[Fact]
+	public void FollowControllerChasesAndFleesAndEnemyAttackHitsOnItsCooldown()
+	{
+		World(new Vector3(0.5f, 60, 6.5f));
+		GameObject wolf = Creature(new Vector3(0.5f, 60, 0.5f));
+		FollowController follow = wolf.AddComponent<FollowController>();
+		follow.player = player.transform;
+		EnemyAttack attack = wolf.AddComponent<EnemyAttack>();
+		attack.target = player.gameObject;
+		attack.attackDamage = 10;
+		attack.coolDown = 5;
+		EngineHost.Run(1);
+		Assert.Equal(FollowController.EnemyState.Chasing, follow.state);
+		Assert.Equal(90, player.curHealth);
+		wolf.GetComponent<Health>().curHealth = 10;
+		EngineHost.Run(0.5f);
+		float near = Vector3.Distance(wolf.transform.position, player.transform.position);
+		EngineHost.Run(0.5f);
+		Assert.Equal(FollowController.EnemyState.Scared, follow.state);
+		Assert.True(Vector3.Distance(wolf.transform.position, player.transform.position) > near);
+	}
+}
