@@ -59,6 +59,6 @@ public class FPSInputControllerMecanic : MonoBehaviour
 		if(directionVector != Vector3.zero)
 			motor.inputMoveDirection = transform.rotation * directionVector;
 		else
-			directionVector = Vector3.zero;
+			motor.inputMoveDirection = Vector3.zero;
 	}
 }

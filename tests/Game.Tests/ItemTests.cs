@@ -15,6 +15,7 @@ public class ItemTests : IDisposable
 	TerrainLoader terrain;
 	StatsCollector stats;
 	Transform eyes;
+	GameObject drop;
 
 	public ItemTests() { EngineHost.Reset(); TerrainLoader.GlobalPersistence = null; }
 
@@ -63,7 +64,7 @@ public class ItemTests : IDisposable
 		stats._colliderSize = 1;
 		new GameObject("GUI Camera").AddComponent<UICamera>();
 		GameObject fall = new GameObject("EventFallthrough");
-		fall.AddComponent<EventFallthrough>().lootObj = Drop();
+		fall.AddComponent<EventFallthrough>().lootObj = drop = Drop();
 		GameObject selector = new GameObject("Selector");
 		selector.transform.parent = fall.transform;
 		selector.AddComponent<MeshRenderer>();
@@ -100,7 +101,7 @@ public class ItemTests : IDisposable
 		digger.playerCamera = eyes;
 		digger.selectorMaterial = new Material((Shader)null);
 		digger.digSounds = new AudioClip[0];
-		digger.drops = GameObject.Find("EventFallthrough").GetComponent<EventFallthrough>().lootObj;
+		digger.drops = drop;
 		digger.inventoryCollector = inv;
 		EngineHost.Step(0.05f);
 		Input.SetMouseButton(0, true);
