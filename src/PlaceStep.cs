@@ -37,7 +37,7 @@ public class PlaceStep : Step
 		var str = new StringBuilder();
 		foreach( var foo in requiredBlock )
 		{
-			if( foo.total <= foo.completed )
+			if( foo.total > foo.completed )
 			{
 				var fmt = Language.Get( "Place_Incomplete", "Quests" );
 				str.AppendFormat( fmt, Language.Get( foo.name ), foo.completed, foo.total );

@@ -144,14 +144,12 @@ public class CreatureTests : IDisposable
 		EngineHost.MakePrefab(dot);
 		terrain.chunkPrefab.redSpawnerDot = dot;
 		terrain.world[4, 60, 4] = new Block(BlockTypes.MonsterSpawner);
-		EngineHost.Run(2);
-		Assert.Equal(1, mobs.transform.childCount);
+		Assert.True(Scene.StepUntil(() => mobs.transform.childCount == 1));
 		Vector3 pos = mobs.GetComponentInChildren<AICharacterMotor>().transform.position;
 		Assert.InRange(pos.x, 3, 6);
 		Assert.InRange(pos.z, 3, 6);
 		terrain.OnChunkDropped(new Chunk(new Vector3i(0, 48, 0)));
-		EngineHost.Run(1);
-		Assert.Equal(0, mobs.transform.childCount);
+		Assert.True(Scene.StepUntil(() => mobs.transform.childCount == 0));
 	}
 
 	[Fact]

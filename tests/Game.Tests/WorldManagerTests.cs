@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -56,11 +57,14 @@ public class WorldManagerTests : IDisposable
 		tool.playerMana.equipment = health.equipment;
 		tool.playerMana.manaIcons = Scene.Icons(10);
 		tool.inventoryCollector = player.AddComponent<InventoryCollector>();
-		tool.inventory = player.AddComponent<Inventory>();
-		tool.inventory.enabled = false;
-		tool.inventory.creativeBookGo = tool.inventory.recipeBookGo = tool.inventory.inventoryGameObject = new GameObject("Panel");
-		tool.inventory.guiCamera = new GameObject("GUI Camera").AddComponent<Camera>();
-		tool.inventory.guiCameraScript = tool.inventory.guiCamera.gameObject.AddComponent<UICamera>();
+		Inventory inventory = tool.inventory = new GameObject("InventoryScript").AddComponent<Inventory>();
+		inventory.enabled = false;
+		foreach (FieldInfo f in typeof(Inventory).GetFields())
+			if (f.FieldType == typeof(GameObject))
+				f.SetValue(inventory, new GameObject(f.Name));
+		inventory.guiCamera = new GameObject("GUI Camera").AddComponent<Camera>();
+		inventory.guiCameraScript = inventory.guiCamera.gameObject.AddComponent<UICamera>();
+		inventory.settingsCamera = new GameObject("Settings Camera").AddComponent<Camera>();
 		EngineHost.Step(0.02f);
 		Assert.False(TerrainLoader.Exploring);
 		tool.TeleportTo("Far Away");
