@@ -151,14 +151,14 @@ public class CharacterMotor : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The input flattened onto the ground, scaled per direction by the forward, sideways and
-	/// backwards speeds relative to the object's facing.
+	/// The input flattened onto the ground, its length capped at 1, scaled per direction by the
+	/// forward, sideways and backwards speeds relative to the object's facing.
 	/// </summary>
 	Vector3 DesiredHorizontalVelocity() {
 		Vector3 h = new Vector3(inputMoveDirection.x, 0, inputMoveDirection.z);
 		if (h == Vector3.zero)
 			return Vector3.zero;
-		Vector3 local = transform.InverseTransformDirection(h.normalized * inputMoveDirection.magnitude);
+		Vector3 local = transform.InverseTransformDirection(h.normalized * Mathf.Min(1, inputMoveDirection.magnitude));
 		local.x *= movement.maxSidewaysSpeed;
 		local.y = 0;
 		local.z *= local.z > 0 ? movement.maxForwardSpeed : movement.maxBackwardsSpeed;

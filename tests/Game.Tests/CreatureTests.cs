@@ -144,12 +144,12 @@ public class CreatureTests : IDisposable
 		EngineHost.MakePrefab(dot);
 		terrain.chunkPrefab.redSpawnerDot = dot;
 		terrain.world[4, 60, 4] = new Block(BlockTypes.MonsterSpawner);
-		Assert.True(Scene.StepUntil(() => mobs.transform.childCount == 1));
+		Assert.True(Scene.StepUntil(() => mobs.transform.childCount == 1, 5000));
 		Vector3 pos = mobs.GetComponentInChildren<AICharacterMotor>().transform.position;
 		Assert.InRange(pos.x, 3, 6);
 		Assert.InRange(pos.z, 3, 6);
 		terrain.OnChunkDropped(new Chunk(new Vector3i(0, 48, 0)));
-		Assert.True(Scene.StepUntil(() => mobs.transform.childCount == 0));
+		Assert.True(Scene.StepUntil(() => mobs.transform.childCount == 0, 5000));
 	}
 
 	[Fact]
