@@ -138,8 +138,8 @@ public class TerrainLoader : MonoBehaviour
 						chunkLoader.transform.parent = transform;
 					}
 				}
-				chunkLoader.Load(comingOrigin.X, comingOrigin.Y, comingOrigin.Z, chunk, chunkMesh);
 				chunkLoader.gameObject.active = true;
+				chunkLoader.Load(comingOrigin.X, comingOrigin.Y, comingOrigin.Z, chunk, chunkMesh);
 				chunkMap[comingOrigin] = chunkLoader;
 			}
 			

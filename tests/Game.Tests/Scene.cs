@@ -29,6 +29,8 @@ public static class Scene
 		GameObject chunk = new GameObject("Chunk");
 		chunk.AddComponent<MeshFilter>();
 		ChunkLoader chunkPrefab = chunk.AddComponent<ChunkLoader>();
+		chunkPrefab.redSpawnerDot = EngineHost.MakePrefab(new GameObject("Red dot"));
+		chunkPrefab.blueSpawnerDot = EngineHost.MakePrefab(new GameObject("Blue dot"));
 		EngineHost.MakePrefab(chunk);
 		GameObject go = new GameObject("Terrain");
 		go.tag = "Terrain";

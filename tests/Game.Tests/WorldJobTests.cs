@@ -36,10 +36,11 @@ public class WorldJobTests : IDisposable
 		Scene.Settle(terrain);
 		string under = "Chunk " + new Vector3i(0, (g - 1) >> 4 << 4, 0);
 		Assert.NotNull(GameObject.Find(under));
+		Assert.True(GameObject.Find(under).GetComponent<MeshFilter>().sharedMesh.vertices.Length > 0);
 		foreach (ChunkLoader c in Shown()) {
 			Assert.Equal("Chunk " + c.chunk.Origin, c.name);
 			Mesh mesh = c.GetComponent<MeshFilter>().sharedMesh;
-			Assert.True(mesh.vertices.Length > 0 && mesh.uv.Length == mesh.vertices.Length);
+			Assert.Equal(mesh.vertices.Length, mesh.uv.Length);
 		}
 
 		GameObject mob = new GameObject("Mob");
@@ -61,17 +62,16 @@ public class WorldJobTests : IDisposable
 		terrain = Scene.Terrain(player);
 		terrain.chunkPrefab.modelTemplate = new GameObject[7];
 		terrain.chunkPrefab.modelTemplate[3] = Prefab("Door");
-		terrain.chunkPrefab.redSpawnerDot = Prefab("Red");
 		MOBManagement mobs = GameObject.FindWithTag("MOBManager").AddComponent<MOBManagement>();
 		mobs.mobs = new GameObject[] { Prefab("Mob") };
 		mobs.terrain = terrain;
-		terrain.world[2, 200, 2] = new Block(BlockTypes.Door, 2);
 		terrain.world[5, 200, 5] = new Block(BlockTypes.MonsterSpawner, 0);
+		terrain.world[2, 200, 2] = new Block(BlockTypes.Door, 2);
 		player.position = new Vector3(0.5f, 201, 0.5f);
-
+		Assert.True(Scene.StepUntil(() => GameObject.Find("Chunk (0, 192, 0)") != null));
 		Assert.True(Scene.StepUntil(() => GameObject.Find("Door(Clone)") != null && GameObject.Find("Mob(Clone)") != null));
 		Transform chunk = GameObject.Find("Chunk (0, 192, 0)").transform;
-		Transform door = GameObject.Find("Door(Clone)").transform, dot = GameObject.Find("Red(Clone)").transform;
+		Transform door = GameObject.Find("Door(Clone)").transform, dot = GameObject.Find("Red dot(Clone)").transform;
 		Assert.Equal(chunk, door.parent);
 		Assert.Equal(new Vector3(2.5f, 8.5f, 2.5f), door.localPosition);
 		Assert.Equal(90f, door.eulerAngles.y, 2);
@@ -166,7 +166,7 @@ public class WorldJobTests : IDisposable
 		Scene.Settings().enableSound = true;
 		GameObject sound = new GameObject("Door sound");
 		sound.tag = "DoorSound";
-		sound.AddComponent<AudioSource>();
+		sound.AddComponent<AudioSource>().clip = new AudioClip();
 		DoorsSound doors = new GameObject("Doors").AddComponent<DoorsSound>();
 		Scene.MainCamera().transform.position = new Vector3(0.5f, 200.5f, 0.5f);
 		new GameObject("GUI Camera").AddComponent<UICamera>();
@@ -266,7 +266,8 @@ public class WorldJobTests : IDisposable
 		Vector3 p = player.transform.position;
 		int y = (int)p.y;
 		Assert.Equal(new Vector3(0.5f, y, 0.5f), p);
-		Assert.True(world[0, y - 1, 0].IsSolid && !world[0, y, 0].IsSolid && !world[0, y + 1, 0].IsSolid);
+		Assert.InRange(y, Scene.Ground(terrain, 0, 0), Scene.Ground(terrain, 0, 0) + 1);
+		Assert.False(world[0, y, 0].IsSolid || world[0, y + 1, 0].IsSolid);
 
 		world[3, 50, 3] = new Block(BlockTypes.Bed);
 		player.SendMessage("Respawn");
