@@ -1,14 +1,7 @@
-using Behave.Runtime;
-
 /// <summary>
 /// Behaviour trees of the fantasy creatures (built by BehaviourTrees).
 /// </summary>
-public static class BLBehaviourLibraryFantasy
+public class BLBehaviourLibraryFantasy : BehaviourLibrary<BLBehaviourLibraryFantasy.TreeType>
 {
 	public enum TreeType { Wander, Hostile }
-
-	public static Tree InstantiateTree(TreeType type, IAgent agent)
-	{
-		return BehaviourTrees.Build(type.ToString(), agent);
-	}
 }

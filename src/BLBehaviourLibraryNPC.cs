@@ -1,14 +1,7 @@
-using Behave.Runtime;
-
 /// <summary>
 /// Behaviour trees of the NPCs (built by BehaviourTrees).
 /// </summary>
-public static class BLBehaviourLibraryNPC
+public class BLBehaviourLibraryNPC : BehaviourLibrary<BLBehaviourLibraryNPC.TreeType>
 {
 	public enum TreeType { Wander }
-
-	public static Tree InstantiateTree(TreeType type, IAgent agent)
-	{
-		return BehaviourTrees.Build(type.ToString(), agent);
-	}
 }

@@ -1,14 +1,7 @@
-using Behave.Runtime;
-
 /// <summary>
 /// Behaviour trees of the water creatures (built by BehaviourTrees).
 /// </summary>
-public static class BLBehaviourLibraryWater
+public class BLBehaviourLibraryWater : BehaviourLibrary<BLBehaviourLibraryWater.TreeType>
 {
 	public enum TreeType { Wander }
-
-	public static Tree InstantiateTree(TreeType type, IAgent agent)
-	{
-		return BehaviourTrees.Build(type.ToString(), agent);
-	}
 }

@@ -50,3 +50,14 @@ public static class BehaviourTrees
 		return new Sequence(new Action("NotifyDeath"), new Action("AdjustExperience"), new Action("DieEffect"), new Action("Destroy"));
 	}
 }
+
+/// <summary>
+/// The base of the BL* libraries: InstantiateTree builds the tree named by a TreeType value.
+/// </summary>
+public abstract class BehaviourLibrary<TreeType>
+{
+	public static Tree InstantiateTree(TreeType type, IAgent agent)
+	{
+		return BehaviourTrees.Build(type.ToString(), agent);
+	}
+}

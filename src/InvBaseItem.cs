@@ -10,9 +10,7 @@ public class InvBaseItem
 		None,
 		Weapon,
 		LeftHand,
-		Head,
 		Body,
-		Boots,
 	}
 
 	public int id;

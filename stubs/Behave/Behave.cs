@@ -25,7 +25,6 @@ namespace Behave.Runtime
 	{
 		BehaveResult Tick(Tree sender, bool init);
 		void Reset(Tree sender);
-		int SelectTopPriority(Tree sender, params int[] ids);
 	}
 
 	public class Tree

@@ -1,5 +1,4 @@
 // Stand-in for the NGUI UI kit: widgets that keep their values; nothing is drawn.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -28,15 +27,13 @@ public class UISlicedSprite : UISprite
 
 public class UIInput : MonoBehaviour
 {
-	public string text = "";
 	public bool selected;
 }
 
 public class UIJoystick : MonoBehaviour
 {
-	public bool pressed;
-
-	public void OnPress(bool isPressed) { pressed = isPressed; }
+	// Nothing reads the stick here.
+	public void OnPress(bool isPressed) { }
 }
 
 public class UIDraggablePanel : MonoBehaviour
@@ -47,28 +44,30 @@ public class UIDraggablePanel : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-	public int maxPerLine;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-
-	// Lays the children out in rows of maxPerLine (0: one row), left to right, top to bottom.
-	public void Reposition()
-	{
-		int x = 0, y = 0;
-		foreach (Transform t in transform)
-		{
-			t.localPosition = new Vector3(cellWidth * x, cellHeight * -y, t.localPosition.z);
-			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
-		}
-	}
+	// Nothing reads the layout here.
+	public void Reposition() { }
 }
 
 // The three value widgets send eventReceiver.SendMessage(functionName, value) when the value changes.
-public class UICheckbox : MonoBehaviour
+public abstract class UIValueWidget : MonoBehaviour
 {
 	public GameObject eventReceiver;
-	public string functionName = "OnActivate";
+	public string functionName;
+
+	protected UIValueWidget(string functionName) { this.functionName = functionName; }
+
+	protected void Send(object value)
+	{
+		if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
+			eventReceiver.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
+	}
+}
+
+public class UICheckbox : UIValueWidget
+{
 	bool mChecked = true;
+
+	public UICheckbox() : base("OnActivate") { }
 
 	public bool isChecked
 	{
@@ -77,18 +76,17 @@ public class UICheckbox : MonoBehaviour
 		{
 			if (mChecked == value) return;
 			mChecked = value;
-			if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
-				eventReceiver.SendMessage(functionName, mChecked, SendMessageOptions.DontRequireReceiver);
+			Send(mChecked);
 		}
 	}
 }
 
-public class UISlider : MonoBehaviour
+public class UISlider : UIValueWidget
 {
-	public GameObject eventReceiver;
-	public string functionName = "OnSliderChange";
 	public int numberOfSteps;
 	float mValue = 1f;
+
+	public UISlider() : base("OnSliderChange") { }
 
 	// 0..1, snapped to numberOfSteps when there are more than one.
 	public float sliderValue
@@ -100,18 +98,16 @@ public class UISlider : MonoBehaviour
 			if (numberOfSteps > 1) v = Mathf.Round(v * (numberOfSteps - 1)) / (numberOfSteps - 1);
 			if (v == mValue) return;
 			mValue = v;
-			if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
-				eventReceiver.SendMessage(functionName, mValue, SendMessageOptions.DontRequireReceiver);
+			Send(mValue);
 		}
 	}
 }
 
-public class UIPopupList : MonoBehaviour
+public class UIPopupList : UIValueWidget
 {
-	public GameObject eventReceiver;
-	public string functionName = "OnSelectionChange";
-	public List<string> items = new List<string>();
 	string mSelection;
+
+	public UIPopupList() : base("OnSelectionChange") { }
 
 	public string selection
 	{
@@ -120,8 +116,7 @@ public class UIPopupList : MonoBehaviour
 		{
 			if (mSelection == value) return;
 			mSelection = value;
-			if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
-				eventReceiver.SendMessage(functionName, mSelection, SendMessageOptions.DontRequireReceiver);
+			Send(mSelection);
 		}
 	}
 }

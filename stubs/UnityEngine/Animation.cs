@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Once = 1, Loop = 2 }
 
 	public class AnimationClip : Object
 	{
@@ -14,35 +14,23 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		internal Animation owner;
 		internal float startTime;
 		public string name;
 		public AnimationClip clip;
 		public int layer;
 		public bool enabled;
 
-		public float time { get { return enabled ? Time.time - startTime : 0f; } }
-
-		internal bool Playing {
-			get {
-				if (!enabled) return false;
-				WrapMode mode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : owner.wrapMode;
-				return mode == WrapMode.Loop || mode == WrapMode.PingPong || mode == WrapMode.ClampForever || time < clip.length;
-			}
-		}
+		internal bool Playing { get { return enabled && (clip.wrapMode == WrapMode.Loop || Time.time - startTime < clip.length); } }
 	}
 
 	public class Animation : Behaviour
 	{
 		readonly List<AnimationState> states = new List<AnimationState>();
 
-		public AnimationClip clip;
-		public WrapMode wrapMode;
-
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			AnimationState s = this[newName];
-			if (s == null) states.Add(s = new AnimationState { owner = this, name = newName });
+			if (s == null) states.Add(s = new AnimationState { name = newName });
 			s.clip = clip;
 		}
 
@@ -53,14 +41,8 @@ namespace UnityEngine
 		public bool isPlaying { get { return states.Exists(s => s.Playing); } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Playing; }
 
-		// Plays the default clip (added as a state under its name if not yet there).
-		public bool Play()
-		{
-			if (clip == null) return false;
-			AnimationState s = states.Find(st => st.clip == clip);
-			if (s == null) AddClip(clip, clip.name);
-			return Play(s != null ? s.name : clip.name);
-		}
+		// Plays the default clip; none is set here.
+		public bool Play() { return false; }
 
 		// Stops the other states of its layer; a state already playing goes on without rewinding.
 		public bool Play(string name)

@@ -6,8 +6,8 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4,
-		WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, XBOX360 = 10, PS3 = 9, Android = 11,
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3,
+		WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
 		NaCl = 12, LinuxPlayer = 13, FlashPlayer = 15
 	}
 

@@ -7,7 +7,6 @@ namespace UnityEngine
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 		public float orthographicSize = 5f;
-		public bool orthographic;
 
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
@@ -29,10 +28,6 @@ namespace UnityEngine
 			float nx = position.x / Screen.width * 2f - 1f, ny = position.y / Screen.height * 2f - 1f;
 			Quaternion rot = transform.rotation;
 			Vector3 pos = transform.position;
-			if (orthographic) {
-				Vector3 offset = new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, nearClipPlane);
-				return new Ray(pos + rot * offset, rot * Vector3.forward);
-			}
 			float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			Vector3 dir = new Vector3(nx * t * aspect, ny * t, 1f);
 			return new Ray(pos + rot * (dir * nearClipPlane), rot * dir);

@@ -105,18 +105,16 @@ namespace UnityEngine
 		internal static void Reset() { running = new List<Coroutine>(); }
 	}
 
-	// Reads a local file ("file://" path) at once; other URLs end with an error.
+	// Reads a local file ("file://" path) at once; other URLs give no bytes.
 	public sealed class WWW
 	{
 		public readonly byte[] bytes = new byte[0];
-		public readonly string error;
 
 		public WWW(string url)
 		{
 			try {
 				bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url);
-			} catch (Exception e) {
-				error = e.Message;
+			} catch (Exception) {
 			}
 		}
 

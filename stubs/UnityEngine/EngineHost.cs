@@ -22,7 +22,6 @@ namespace UnityEngine
 			try {
 				Time.deltaTime = Time.smoothDeltaTime = dt;
 				Time.time += dt;
-				Time.timeSinceLevelLoad += dt;
 				Time.realtimeSinceStartup += dt;
 				Time.frameCount++;
 				Input.NextFrame();

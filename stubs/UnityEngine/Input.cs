@@ -8,9 +8,7 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public int fingerId;
-		public Vector2 position, deltaPosition;
-		public float deltaTime;
-		public int tapCount;
+		public Vector2 position;
 		public TouchPhase phase;
 	}
 
@@ -63,7 +61,6 @@ namespace UnityEngine
 				if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) continue;
 				Touch n = t;
 				n.phase = TouchPhase.Stationary;
-				n.deltaPosition = Vector2.zero;
 				kept.Add(n);
 			}
 			touchList = kept.ToArray();
@@ -80,7 +77,6 @@ namespace UnityEngine
 
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
 		public static bool GetButton(string name) { return buttons.Held(name); }
-		public static bool GetButtonDown(string name) { return buttons.Down(name); }
 		public static bool GetButtonUp(string name) { return buttons.Up(name); }
 		public static bool GetMouseButton(int button) { return mouse.Held(button); }
 		public static bool GetMouseButtonDown(int button) { return mouse.Down(button); }

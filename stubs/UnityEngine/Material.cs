@@ -12,15 +12,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
 
-		public Shader shader;
-
-		public Material(Shader shader) { this.shader = shader; name = ""; }
-		public Material(Material source)
-		{
-			shader = source.shader;
-			name = source.name;
-			props = new Dictionary<string, object>(source.props);
-		}
+		public Material(Shader shader) { name = ""; }
 
 		T Get<T>(string name, T fallback) { object v; return props.TryGetValue(name, out v) ? (T)v : fallback; }
 
@@ -32,7 +24,5 @@ namespace UnityEngine
 		public float GetFloat(string name) { return Get(name, 0f); }
 		public void SetTexture(string name, Texture value) { props[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 	}
 }

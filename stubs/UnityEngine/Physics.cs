@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	[Flags]
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4, CollidedSides = 1, CollidedAbove = 2, CollidedBelow = 4 }
+	public enum CollisionFlags { None = 0, CollidedSides = 1, CollidedAbove = 2, CollidedBelow = 4 }
 
 	public class PhysicMaterial : Object { }
 
@@ -63,8 +63,6 @@ namespace UnityEngine
 	{
 		public Collider collider { get; internal set; }
 		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
-		public float distance { get; internal set; }
 	}
 
 	public static class Physics
@@ -93,15 +91,7 @@ namespace UnityEngine
 				Bounds b = c.bounds;
 				if ((layerMask & 1 << c.gameObject.layer) == 0 || b.Contains(ray.origin) || !b.IntersectRay(ray, out d) || d > best || hitInfo.collider != null && d == best) continue;
 				best = d;
-				Vector3 p = ray.GetPoint(d), n = Vector3.zero, lo = b.min, hi = b.max;
-				float gap = float.MaxValue;
-				for (int i = 0; i < 3; i++) {
-					Vector3 axis = Vector3.zero;
-					axis[i] = 1f;
-					if (Mathf.Abs(p[i] - lo[i]) < gap) { gap = Mathf.Abs(p[i] - lo[i]); n = -axis; }
-					if (Mathf.Abs(p[i] - hi[i]) < gap) { gap = Mathf.Abs(p[i] - hi[i]); n = axis; }
-				}
-				hitInfo = new RaycastHit { collider = c, point = p, normal = n, distance = d };
+				hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(d) };
 			}
 			return hitInfo.collider != null;
 		}

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Quaternion, with Unity's Z-X-Y Euler convention.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -158,14 +157,5 @@ namespace UnityEngine
 
 		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
 		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
-		public override bool Equals(object o)
-		{
-			if (!(o is Quaternion)) return false;
-			Quaternion q = (Quaternion)o;
-			return x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-		}
-		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2 ^ w.GetHashCode() >> 1; }
-		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 }

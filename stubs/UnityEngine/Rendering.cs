@@ -7,9 +7,8 @@ namespace UnityEngine
 
 		public bool enabled = true;
 
-		public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); } }
 		// Reading the array gives a copy, as in Unity: assigning an element of it changes nothing.
-		public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
+		public Material[] materials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); } }
 		public Material sharedMaterial {
 			get { return mats.Length > 0 ? mats[0] : null; }
 			set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; }
@@ -23,16 +22,13 @@ namespace UnityEngine
 	{
 		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Rect pixelInset;
 
-		// The screen rectangle: the transform's position and scale in viewport units, plus pixelInset.
+		// The screen rectangle: the transform's position and scale in viewport units.
 		public bool HitTest(Vector3 screenPosition)
 		{
 			Vector3 p = transform.position, s = transform.localScale;
 			float w = Screen.width, h = Screen.height;
-			Rect r = new Rect(p.x * w - s.x * w * 0.5f + pixelInset.x, p.y * h - s.y * h * 0.5f + pixelInset.y,
-				s.x * w + pixelInset.width, s.y * h + pixelInset.height);
-			return r.Contains(screenPosition);
+			return new Rect(p.x * w - s.x * w * 0.5f, p.y * h - s.y * h * 0.5f, s.x * w, s.y * h).Contains(screenPosition);
 		}
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Resources, holding the assets the host registered under a path.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,7 +9,6 @@ namespace UnityEngine
 
 		public static void Register(string path, Object asset) { assets[path] = asset; }
 		public static Object Load(string path) { Object asset; return assets.TryGetValue(path, out asset) ? asset : null; }
-		public static Object Load(string path, Type type) { Object asset = Load(path); return type.IsInstanceOfType(asset) ? asset : null; }
 		public static void UnloadUnusedAssets() { }
 		public static void UnloadAsset(Object assetToUnload) { }
 		internal static void Reset() { assets.Clear(); }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: RenderSettings and QualitySettings, kept as set.
 namespace UnityEngine
 {
-	public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
+	public enum AnisotropicFiltering { Disable, Enable }
 
 	public static class RenderSettings
 	{

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12 }
-	public enum TextureWrapMode { Repeat, Clamp }
+	public enum TextureFormat { ARGB32 = 5 }
+	public enum TextureWrapMode { Repeat }
 
 	public class Texture : Object
 	{
@@ -41,19 +41,11 @@ namespace UnityEngine
 			}
 		}
 
-		public Color GetPixel(int x, int y)
-		{
-			if (wrapMode == TextureWrapMode.Repeat) { x = (x % w + w) % w; y = (y % h + h) % h; }
-			else { x = Mathf.Clamp(x, 0, w - 1); y = Mathf.Clamp(y, 0, h - 1); }
-			return levels[0][y * w + x];
-		}
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x >= 0 && y >= 0 && x < w && y < h) levels[0][y * w + x] = color;
 		}
-		public Color[] GetPixels() { return GetPixels(0); }
 		public Color[] GetPixels(int miplevel) { return (Color[])levels[miplevel].Clone(); }
-		public void SetPixels(Color[] colors) { SetPixels(colors, 0); }
 		public void SetPixels(Color[] colors, int miplevel)
 		{
 			if (colors.Length != levels[miplevel].Length) {

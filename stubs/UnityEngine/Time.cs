@@ -8,12 +8,11 @@ namespace UnityEngine
 		public static float smoothDeltaTime { get; set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float realtimeSinceStartup { get; set; }
-		public static float timeSinceLevelLoad { get; set; }
 		public static int frameCount { get; set; }
 
 		public static void Reset()
 		{
-			time = deltaTime = smoothDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0f;
+			time = deltaTime = smoothDeltaTime = realtimeSinceStartup = 0f;
 			fixedDeltaTime = 0.02f;
 			frameCount = 0;
 		}

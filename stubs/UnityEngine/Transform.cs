@@ -11,24 +11,20 @@ namespace UnityEngine
 	{
 		internal Transform parentT;
 		internal readonly List<Transform> children = new List<Transform>();
-		Vector3 localPos;
-		Quaternion localRot = Quaternion.identity;
-		Vector3 localScl = Vector3.one;
-
-		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
-		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
+		public Vector3 localPosition { get; set; }
+		public Quaternion localRotation { get; set; } = Quaternion.identity;
+		public Vector3 localScale { get; set; } = Vector3.one;
+		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position {
-			get { return parentT is null ? localPos : parentT.TransformPoint(localPos); }
-			set { localPos = parentT is null ? value : parentT.InverseTransformPoint(value); }
+			get { return parentT is null ? localPosition : parentT.TransformPoint(localPosition); }
+			set { localPosition = parentT is null ? value : parentT.InverseTransformPoint(value); }
 		}
 		public Quaternion rotation {
-			get { return parentT is null ? localRot : parentT.rotation * localRot; }
-			set { localRot = parentT is null ? value : Quaternion.Inverse(parentT.rotation) * value; }
+			get { return parentT is null ? localRotation : parentT.rotation * localRotation; }
+			set { localRotation = parentT is null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
-		public Vector3 lossyScale { get { return parentT is null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); } }
+		public Vector3 lossyScale { get { return parentT is null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); } }
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
@@ -41,7 +37,7 @@ namespace UnityEngine
 				SetParentRaw(value);
 				position = p;
 				rotation = r;
-				localScl = parentT is null ? s : Div(s, parentT.lossyScale);
+				localScale = parentT is null ? s : Div(s, parentT.lossyScale);
 			}
 		}
 		internal void SetParentRaw(Transform p)
@@ -58,13 +54,13 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
-			Vector3 v = localPos + localRot * Vector3.Scale(localScl, p);
+			Vector3 v = localPosition + localRotation * Vector3.Scale(localScale, p);
 			return parentT is null ? v : parentT.TransformPoint(v);
 		}
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
-			Vector3 v = (parentT is null ? p : parentT.InverseTransformPoint(p)) - localPos;
-			return Div(Quaternion.Inverse(localRot) * v, localScl);
+			Vector3 v = (parentT is null ? p : parentT.InverseTransformPoint(p)) - localPosition;
+			return Div(Quaternion.Inverse(localRotation) * v, localScale);
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
@@ -72,7 +68,7 @@ namespace UnityEngine
 		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
 		{
 			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) localRot = localRot * q;
+			if (relativeTo == Space.Self) localRotation = localRotation * q;
 			else rotation = q * rotation;
 		}
 		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }

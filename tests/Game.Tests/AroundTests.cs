@@ -20,22 +20,6 @@ public class AroundTests : IDisposable
 		void MorningSounds() { count++; }
 	}
 
-	/// <summary>The Inventory (on the Settings object) with every panel, page and camera it switches; all closed.</summary>
-	static Inventory Panels()
-	{
-		Inventory inventory = new GameObject("InventoryScript").AddComponent<Inventory>();
-		foreach (System.Reflection.FieldInfo field in typeof(Inventory).GetFields())
-			if (field.FieldType == typeof(GameObject)) {
-				GameObject panel = new GameObject(field.Name);
-				panel.active = false;
-				field.SetValue(inventory, panel);
-			}
-		inventory.guiCamera = new GameObject("GUI Camera").AddComponent<Camera>();
-		inventory.guiCameraScript = inventory.guiCamera.gameObject.AddComponent<UICamera>();
-		inventory.settingsCamera = new GameObject("Settings Camera").AddComponent<Camera>();
-		return inventory;
-	}
-
 	[Fact]
 	public void DayTimeRunsTheClockFogsWaterAndLavaAndSleepSkipsToTheMorning()
 	{
@@ -124,8 +108,7 @@ public class AroundTests : IDisposable
 		CandleTool tool = new GameObject("Candle Tool").AddComponent<CandleTool>();
 		tool.fire = new GameObject("Tool Fire");
 		tool.fire.active = false;
-		tool.fireSound = tool.gameObject.AddComponent<AudioSource>();
-		tool.fireSound.clip = new AudioClip();
+		tool.fireSound = Scene.Sound();
 		EngineHost.Step(0.05f);
 		Assert.True(candle.fire.active && tool.fire.active && tool.fireSound.isPlaying);
 
@@ -240,7 +223,7 @@ public class AroundTests : IDisposable
 		locator.terrain = terrain;
 		locator.bedDot = Dot(RadarPoint.Icon.BedPoint);
 		locator.spawnDot = Dot(RadarPoint.Icon.SpawnPoint);
-		locator.inventory = Panels();
+		locator.inventory = Scene.Panels();
 		locator.bedName = new GameObject("Bed Name").AddComponent<UILabel>();
 		locator.nameInput = locator.bedName.gameObject.AddComponent<UIInput>();
 		EngineHost.Step(0.05f);
@@ -281,7 +264,7 @@ public class AroundTests : IDisposable
 		tool.playerMana = player.AddComponent<PlayerMana>();
 		tool.playerMana.equipment = health.equipment;
 		tool.playerMana.manaIcons = Scene.Icons(10);
-		tool.inventory = Panels();
+		tool.inventory = Scene.Panels();
 		tool.teleportEffect = EngineHost.MakePrefab(new GameObject("Sparks"));
 		EngineHost.Step(0.05f);
 

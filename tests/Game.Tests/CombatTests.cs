@@ -40,35 +40,14 @@ public class CombatTests : IDisposable
 		return weapon;
 	}
 
-	/// <summary>An "Enemy" with a box collider and Health (its bar and labels) at z on the camera's line.</summary>
+	/// <summary>An "Enemy" creature with a box collider at z on the camera's line.</summary>
 	static Health Enemy(float z, float hp)
 	{
-		GameObject go = new GameObject("Wolf");
-		go.tag = "Enemy";
-		go.transform.position = new Vector3(0.5f, 70, z);
-		go.AddComponent<BoxCollider>();
-		Health health = go.AddComponent<Health>();
-		health.maxHealth = hp;
-		health.barObject = new GameObject("Bar");
-		health.barObject.AddComponent<UIWidget>();
-		health.HPLabel = new GameObject("HP").AddComponent<UILabel>();
-		health.NameLabel = new GameObject("Name").AddComponent<UILabel>();
-		health.NameLabel.text = "Wolf";
+		Health health = Scene.Creature(new Vector3(0.5f, 70, z), hp);
+		health.tag = "Enemy";
+		health.gameObject.AddComponent<BoxCollider>();
 		health.normalHealthLvl = Color.black;
 		return health;
-	}
-
-	/// <summary>A model with an Animation holding idle and `attack`, played by WeaponAnimation.</summary>
-	static Animation Model(string attack)
-	{
-		GameObject go = new GameObject("Model");
-		Animation animation = go.AddComponent<Animation>();
-		animation.AddClip(new AnimationClip(), "idle");
-		animation.AddClip(new AnimationClip(), attack);
-		WeaponAnimation weapon = go.AddComponent<WeaponAnimation>();
-		weapon.idleAnimationName = "idle";
-		weapon.attackAnimationName = new[] { attack };
-		return animation;
 	}
 
 	[Fact]
@@ -76,7 +55,7 @@ public class CombatTests : IDisposable
 	{
 		InvGameItem sword = Attacker(10);
 		Health wolf = Enemy(3, 20);
-		Animation hand = Model("swing");
+		Animation hand = Scene.Weapon("swing");
 		SwordAttack attack = collector.gameObject.AddComponent<SwordAttack>();
 		attack.InventoryCollector = collector;
 		attack.damage = 5;
@@ -85,7 +64,7 @@ public class CombatTests : IDisposable
 		attack.attackEffect = EngineHost.MakePrefab(new GameObject("Sparks"));
 		attack.handTool = hand.gameObject;
 		attack.attackSounds = new[] { new AudioClip() };
-		attack.soundSource = PlayerStatsTests.Sound().gameObject;
+		attack.soundSource = Scene.Sound().gameObject;
 		attack.mouse = mouse;
 		attack.settings = settings;
 		attack.slider = slider;
@@ -137,8 +116,8 @@ public class CombatTests : IDisposable
 		magic.warning = new GameObject("Warning").AddComponent<UILabel>();
 		magic.magicEffect = EngineHost.MakePrefab(new GameObject("Spell"));
 		magic.doMagicSound = new AudioClip();
-		magic.soundSource = PlayerStatsTests.Sound().gameObject;
-		magic.castSoundSource = PlayerStatsTests.Sound().gameObject;
+		magic.soundSource = Scene.Sound().gameObject;
+		magic.castSoundSource = Scene.Sound().gameObject;
 		magic.mouse = mouse;
 		magic.settings = settings;
 		magic.slider = slider;
@@ -172,14 +151,14 @@ public class CombatTests : IDisposable
 		PlayerHealth health = PlayerStatsTests.Player();
 		GameObject tool = new GameObject("Shield tool");
 		Shield shield = tool.AddComponent<Shield>();
-		Animation model = Model("block");
+		Animation model = Scene.Weapon("block");
 		model.transform.parent = tool.transform;
 		shield.shieldTool = model.gameObject;
 		shield.attackedAnimationName = new[] { "block" };
 		shield.health = health;
 		shield.settings = health.settings;
 		shield.protectSounds = new[] { new AudioClip() };
-		shield.soundSource = PlayerStatsTests.Sound().gameObject;
+		shield.soundSource = Scene.Sound().gameObject;
 		shield.inventoryCollector = health.gameObject.AddComponent<InventoryCollector>();
 		shield.inventoryCollector.equipment = health.equipment;
 		InvGameItem held = Item("Shield", InvBaseItem.Slot.LeftHand, 3);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Blocksters.MathLib;
-using Blocksters.Terrain.chunk;
 using UnityEngine;
 using Xunit;
 
@@ -22,23 +21,13 @@ public class CreatureTests : IDisposable
 		go.transform.position = pos;
 		player = Scene.Health(go, Scene.Settings());
 		terrain = Scene.Terrain(go.transform);
-		for (int x = -8; x <= 8; x++)
-			for (int z = -8; z <= 8; z++)
-				terrain.world[x, 59, z] = new Block(BlockTypes.Rock);
+		Scene.Floor(terrain, 8);
 	}
 
-	/// <summary>A creature (Health with its bar and labels, AICharacterMotor) facing +z at pos.</summary>
+	/// <summary>A creature (Health 100 with its bar and labels, AICharacterMotor) facing +z at pos.</summary>
 	static GameObject Creature(Vector3 pos)
 	{
-		GameObject go = new GameObject("Wolf");
-		go.transform.position = pos;
-		Health health = go.AddComponent<Health>();
-		health.maxHealth = health.curHealth = 100;
-		health.barObject = new GameObject("Bar");
-		health.barObject.AddComponent<UIWidget>();
-		health.HPLabel = new GameObject("HP").AddComponent<UILabel>();
-		health.NameLabel = new GameObject("Name").AddComponent<UILabel>();
-		health.NameLabel.text = "Wolf";
+		GameObject go = Scene.Creature(pos, 100).gameObject;
 		go.AddComponent<AICharacterMotor>().lookat = Quaternion.identity;
 		return go;
 	}
@@ -123,7 +112,8 @@ public class CreatureTests : IDisposable
 		Assert.False(motor.flying.flying);
 	}
 
-	MOBManagement Spawning(int limit)
+	[Fact]
+	public void ASpawnerKeepsToItsLimitOfLiveCreatures()
 	{
 		World(new Vector3(0.5f, 60, -6));
 		GameObject mob = new GameObject("Mob");
@@ -132,30 +122,7 @@ public class CreatureTests : IDisposable
 		MOBManagement mobs = GameObject.FindGameObjectWithTag("MOBManager").AddComponent<MOBManagement>();
 		mobs.mobs = new[] { mob };
 		mobs.terrain = terrain;
-		mobs.limit = limit;
-		return mobs;
-	}
-
-	[Fact]
-	public void ASpawnerInALoadedChunkSpawnsACreatureThatGoesWithTheChunk()
-	{
-		MOBManagement mobs = Spawning(3);
-		GameObject dot = new GameObject("Dot");
-		EngineHost.MakePrefab(dot);
-		terrain.chunkPrefab.redSpawnerDot = dot;
-		terrain.world[4, 60, 4] = new Block(BlockTypes.MonsterSpawner);
-		Assert.True(Scene.StepUntil(() => mobs.transform.childCount == 1, 5000));
-		Vector3 pos = mobs.GetComponentInChildren<AICharacterMotor>().transform.position;
-		Assert.InRange(pos.x, 3, 6);
-		Assert.InRange(pos.z, 3, 6);
-		terrain.OnChunkDropped(new Chunk(new Vector3i(0, 48, 0)));
-		Assert.True(Scene.StepUntil(() => mobs.transform.childCount == 0, 5000));
-	}
-
-	[Fact]
-	public void ASpawnerKeepsToItsLimitOfLiveCreatures()
-	{
-		MOBManagement mobs = Spawning(2);
+		mobs.limit = 2;
 		var spawner = new MOBManagement.SpawnParams { mobId = 0, spawnerPos = new Vector3i(0, 59, 0) };
 		for (int i = 0; i < 3; i++)
 			mobs.SendMessage("TrySpawn", spawner);

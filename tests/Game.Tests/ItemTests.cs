@@ -46,9 +46,7 @@ public class ItemTests : IDisposable
 	GameObject World(Vector3 look)
 	{
 		terrain = Scene.StillTerrain("items");
-		for (int x = -3; x <= 3; x++)
-			for (int z = -3; z <= 3; z++)
-				terrain.world[x, 59, z] = new Block(BlockTypes.Rock);
+		Scene.Floor(terrain, 3);
 		Inventory();
 		player.transform.position = new Vector3(0.5f, 61, 0.5f);
 		player.AddComponent<CharacterController>();

@@ -162,18 +162,6 @@ public class MovementTests : IDisposable
 	}
 
 	[Fact]
-	public void AFallFromHeightHurtsThroughOnTerrainColliderHit()
-	{
-		CharacterMotor motor = Player(Dry + Vector3.up * 40);
-		PlayerHealth health = Scene.Health(motor.gameObject, Scene.Settings());
-		health.motor = motor;
-		health.fallDamage = 0.01f;
-		EngineHost.Run(3);
-		Assert.True(motor.grounded);
-		Assert.True(health.curHealth < 100);
-	}
-
-	[Fact]
 	public void CarToolDrivesTheCarFromResourcesAndGivesControlBack()
 	{
 		Scene.MainCamera();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Blocksters.Terrain.chunk;
 using UnityEngine;
 using Xunit;
@@ -24,20 +23,12 @@ public class PanelTests : IDisposable
 	public void InventoryShowsPanelsMapsKeysAndExitsToTheMenu()
 	{
 		Input.multiTouchEnabled = true;
-		Inventory inv = new GameObject("InventoryScript").AddComponent<Inventory>();
-		foreach (FieldInfo f in typeof(Inventory).GetFields())
-			if (f.FieldType == typeof(GameObject)) {
-				GameObject panel = new GameObject(f.Name);
-				panel.active = f.Name == "inventoryGameObject" || f.Name == "crosshair";
-				f.SetValue(inv, panel);
-			}
+		Inventory inv = Scene.Panels();
+		inv.inventoryGameObject.active = inv.crosshair.active = true;
 		inv.functionButtons = new GameObject[6];
 		for (int i = 0; i < 6; i++)
 			inv.functionButtons[i] = new GameObject("Button " + i);
 		Recorder settingsButton = inv.functionButtons[1].AddComponent<Recorder>();
-		inv.guiCamera = new GameObject("GUI Camera").AddComponent<Camera>();
-		inv.guiCameraScript = inv.guiCamera.gameObject.AddComponent<UICamera>();
-		inv.settingsCamera = new GameObject("Settings Camera").AddComponent<Camera>();
 		inv.settingsCamera.gameObject.active = false;
 		CharacterMotor motor = Scene.Player(Vector3.zero);
 		Recorder player = motor.gameObject.AddComponent<Recorder>();

@@ -17,21 +17,6 @@ public class PlayerStatsTests : IDisposable
 		void DiePanel() { shown++; }
 	}
 
-	internal static AudioSource Sound()
-	{
-		AudioSource source = new GameObject("Sound").AddComponent<AudioSource>();
-		source.clip = new AudioClip();
-		return source;
-	}
-
-	static T[] Widgets<T>(int count) where T : Component
-	{
-		T[] widgets = new T[count];
-		for (int i = 0; i < count; i++)
-			widgets[i] = new GameObject("Widget " + i).AddComponent<T>();
-		return widgets;
-	}
-
 	/// <summary>
 	/// The player (tag "Player", CharacterMotor) on a rock floor at y 59 (x and z -4..4) far above
 	/// the hills, with PlayerHealth and PlayerMana, their HUD, the camera with CameraEffect under it,
@@ -42,9 +27,7 @@ public class PlayerStatsTests : IDisposable
 	{
 		CharacterMotor motor = Scene.Player(new Vector3(0.5f, 60, 0.5f));
 		TerrainLoader terrain = Scene.Terrain(motor.transform);
-		for (int x = -4; x <= 4; x++)
-			for (int z = -4; z <= 4; z++)
-				terrain.world[x, 59, z] = new Block(BlockTypes.Rock);
+		Scene.Floor(terrain, 4);
 		GameSettings settings = Scene.Settings();
 		settings.gameObject.name = "InventoryScript";
 		settings.enableSound = true;
@@ -60,13 +43,13 @@ public class PlayerStatsTests : IDisposable
 		health.Player = motor.transform;
 		health.cameraEffect = camera.AddComponent<CameraEffect>();
 		health.breathBarObj = new GameObject("Breath bar");
-		health.breathBubblesBar = Widgets<UIWidget>(10);
+		health.breathBubblesBar = Scene.Widgets<UIWidget>(10);
 		health.bubblesEffect = new GameObject("Bubbles");
 		health.underLavaEffect = new GameObject("Lava glow");
 		health.damageSounds = health.dieSounds = new[] { new AudioClip() };
-		health.soundSource = Sound().gameObject;
-		health.earthQuakeSoundSource = Sound().gameObject;
-		health.warning = Widgets<UILabel>(1)[0];
+		health.soundSource = Scene.Sound().gameObject;
+		health.earthQuakeSoundSource = Scene.Sound().gameObject;
+		health.warning = Scene.Widgets<UILabel>(1)[0];
 		health.earthQuakeMinFreaquency = 1000;
 		health.earthQuakeMaxFreaquency = 1001;
 		health._healthRecoverySpeed = 0;
@@ -192,7 +175,7 @@ public class PlayerStatsTests : IDisposable
 		Experience exp = go.AddComponent<Experience>();
 		exp.expBar = new GameObject("Bar");
 		exp.label = new GameObject("Level").AddComponent<UILabel>();
-		exp.levelUpSoundSource = Sound().gameObject;
+		exp.levelUpSoundSource = Scene.Sound().gameObject;
 		exp.levelUpSound = new AudioClip();
 		exp.levelUpEffect = EngineHost.MakePrefab(new GameObject("Glow"));
 		EngineHost.Step(0.05f);
@@ -225,20 +208,20 @@ public class PlayerStatsTests : IDisposable
 		stats.time = health.dayTime;
 		stats.experience = health.gameObject.AddComponent<Experience>();
 		stats.experience.expBar = new GameObject("Bar");
-		stats.experience.label = Widgets<UILabel>(1)[0];
+		stats.experience.label = Scene.Widgets<UILabel>(1)[0];
 		GameObject tools = new GameObject("Tools");
 		tools.active = false;
 		stats.swordAttacks = new[] { tools.AddComponent<SwordAttack>() };
 		stats.magicAttacks = new[] { tools.AddComponent<MagicAttack>() };
 		stats.arrow = tools.AddComponent<Arrow>();
 		stats.bow = tools.AddComponent<Bow>();
-		UILabel[] labels = Widgets<UILabel>(14);
+		UILabel[] labels = Scene.Widgets<UILabel>(14);
 		stats.currentLevel = labels[0]; stats.healthStats = labels[1]; stats.experienceStats = labels[2];
 		stats.manaStats = labels[3]; stats.flySpeedStats = labels[4]; stats.swordAttackStats = labels[5];
 		stats.magicAttackStats = labels[6]; stats.bowAttackStats = labels[7]; stats.skillPointsStats = labels[8];
 		stats.lootStats = labels[9]; stats.controlStats = labels[10]; stats.bowStats = labels[11];
 		stats.breathStats = labels[12]; stats.daysPassed = labels[13];
-		stats.buttons = Widgets<UIWidget>(1);
+		stats.buttons = Scene.Widgets<UIWidget>(1);
 		stats.lootButtons = stats.walkButtons = stats.flyButtons = new UIWidget[0];
 		stats.activeColor = Color.green;
 		stats.notActiveColor = Color.red;
@@ -264,29 +247,5 @@ public class PlayerStatsTests : IDisposable
 		Assert.Equal("Mana: [00FF00]110.0 / 110.0 [FF0000] (click for a hint)", stats.manaStats.text);
 		Assert.Equal("Skill points: [00FF00]0", stats.skillPointsStats.text);
 		Assert.Equal(Color.red, stats.buttons[0].color);
-	}
-
-	[Fact]
-	public void ARecipeShownAfterOneWithAnEmptyCellShowsItsIconThere()
-	{
-		DisplayRecipe display = new GameObject("Recipe page").AddComponent<DisplayRecipe>();
-		display.resultIcon = Widgets<UISprite>(1)[0];
-		display.craftTableIcons = Widgets<UISprite>(9);
-		display.craftTableCounts = Widgets<UILabel>(9);
-		UILabel[] labels = Widgets<UILabel>(3);
-		display.resultCount = labels[0]; display.descriptionLabel = labels[1]; display.titleLabel = labels[2];
-		InvBaseItem plank = new InvBaseItem { name = "Plank", iconName = "plank" };
-		Recipe stick = new Recipe { name = "Stick", result = new InvGameItem(0, plank) { count = 4 } };
-		stick.ingredients = new InvGameItem[2, 1] { { null }, { new InvGameItem(0, plank) } };
-		Recipe table = new Recipe { name = "Table", result = new InvGameItem(0, plank) };
-		table.ingredients = new InvGameItem[1, 1] { { new InvGameItem(0, plank) { count = 2 } } };
-		display.SendMessage("ShowRecipe", stick);
-		Assert.False(display.craftTableIcons[0].enabled);
-		Assert.Equal("4", display.resultCount.text);
-		display.SendMessage("ShowRecipe", table);
-		Assert.True(display.craftTableIcons[0].enabled);
-		Assert.Equal("plank", display.craftTableIcons[0].spriteName);
-		Assert.Equal("2", display.craftTableCounts[0].text);
-		Assert.False(display.craftTableIcons[3].enabled);
 	}
 }

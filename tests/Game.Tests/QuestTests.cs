@@ -166,14 +166,19 @@ public class QuestTests : IDisposable
 		recipe.ingredients = new InvGameItem[,] { { new InvGameItem(0) { count = 3 }, null }, { new InvGameItem(1), null } };
 		DisplayRecipe page = New<DisplayRecipe>();
 		page.resultIcon = New<UISprite>();
-		page.craftTableIcons = Enumerable.Range(0, 9).Select(i => New<UISprite>()).ToArray();
-		page.craftTableCounts = Enumerable.Range(0, 9).Select(i => New<UILabel>()).ToArray();
-		page.resultCount = page.descriptionLabel = page.titleLabel = New<UILabel>();
+		page.craftTableIcons = Scene.Widgets<UISprite>(9);
+		page.craftTableCounts = Scene.Widgets<UILabel>(9);
+		page.resultCount = New<UILabel>();
+		page.descriptionLabel = page.titleLabel = New<UILabel>();
 		page.ShowRecipe(recipe);
+		Assert.Equal("4", page.resultCount.text);
 		Assert.Equal("Hand Torch", page.resultIcon.spriteName);
 		Assert.Equal(new[] { "Dirt", "Rock" }, new[] { page.craftTableIcons[0].spriteName, page.craftTableIcons[3].spriteName });
 		Assert.Equal(new[] { "3", "" }, new[] { page.craftTableCounts[0].text, page.craftTableCounts[3].text });
 		Assert.Equal(2, page.craftTableIcons.Count(s => s.enabled));
+		recipe.ingredients[0, 1] = new InvGameItem(1);
+		page.ShowRecipe(recipe);
+		Assert.True(page.craftTableIcons[1].enabled);	// a cell left empty by the last recipe shows its icon again
 
 		Quest done = New<Quest>(), open = New<Quest>();
 		done.transform.parent = new GameObject("Ann").transform;

@@ -212,4 +212,105 @@ public static class Scene
 			new Blocksters.MathLib.Vector3i(24, 24, 24), new MemoryWorldPersistence(seed));
 		return terrain;
 	}
+
+	/// <summary>A rock floor at y 59 over x and z from -size to size.</summary>
+	public static void Floor(TerrainLoader terrain, int size)
+	{
+		for (int x = -size; x <= size; x++)
+			for (int z = -size; z <= size; z++)
+				terrain.world[x, 59, z] = new Block(BlockTypes.Rock);
+	}
+
+	/// <summary>The Inventory (object "InventoryScript") with every panel and page it switches, all closed, and its cameras.</summary>
+	public static Inventory Panels()
+	{
+		Inventory inventory = new GameObject("InventoryScript").AddComponent<Inventory>();
+		foreach (System.Reflection.FieldInfo field in typeof(Inventory).GetFields())
+			if (field.FieldType == typeof(GameObject)) {
+				GameObject panel = new GameObject(field.Name);
+				panel.active = false;
+				field.SetValue(inventory, panel);
+			}
+		inventory.guiCamera = new GameObject("GUI Camera").AddComponent<Camera>();
+		inventory.guiCameraScript = inventory.guiCamera.gameObject.AddComponent<UICamera>();
+		inventory.settingsCamera = new GameObject("Settings Camera").AddComponent<Camera>();
+		return inventory;
+	}
+
+	/// <summary>
+	/// An IntPreference or FloatPreference saved under `key`, on its own object with its slider and
+	/// label (format `label`, untranslated), sending `function` to the Settings object.
+	/// </summary>
+	public static T Preference<T>(GameSettings settings, string key, string function, string label) where T : MonoBehaviour
+	{
+		dynamic pref = new GameObject(key).AddComponent<T>();
+		pref.slider = pref.gameObject.AddComponent<UISlider>();
+		pref.label = pref.gameObject.AddComponent<UILabel>();
+		pref.sliderlabel = label;
+		pref.translate = false;
+		pref.eventReceiver = settings.gameObject;
+		pref.functionName = function;
+		pref.Key = key;
+		return pref;
+	}
+
+	/// <summary>A creature "Wolf" at pos: Health (hp) with its bar, HP label and name label.</summary>
+	public static Health Creature(Vector3 pos, float hp)
+	{
+		GameObject go = new GameObject("Wolf");
+		go.transform.position = pos;
+		Health health = go.AddComponent<Health>();
+		health.maxHealth = health.curHealth = hp;
+		health.barObject = new GameObject("Bar");
+		health.barObject.AddComponent<UIWidget>();
+		health.HPLabel = new GameObject("HP").AddComponent<UILabel>();
+		health.NameLabel = new GameObject("Name").AddComponent<UILabel>();
+		health.NameLabel.text = "Wolf";
+		return health;
+	}
+
+	/// <summary>An AudioSource with a clip, on its own object.</summary>
+	public static AudioSource Sound()
+	{
+		AudioSource source = new GameObject("Sound").AddComponent<AudioSource>();
+		source.clip = new AudioClip();
+		return source;
+	}
+
+	/// <summary>`count` objects, each with a T.</summary>
+	public static T[] Widgets<T>(int count) where T : Component
+	{
+		T[] widgets = new T[count];
+		for (int i = 0; i < count; i++)
+			widgets[i] = new GameObject("Widget " + i).AddComponent<T>();
+		return widgets;
+	}
+
+	/// <summary>An Animation on go with 0.3 s clips under `names` ("idle" loops).</summary>
+	public static Animation Clips(GameObject go, params string[] names)
+	{
+		Animation animation = go.AddComponent<Animation>();
+		foreach (string name in names)
+			animation.AddClip(new AnimationClip { length = 0.3f, wrapMode = name == "idle" ? WrapMode.Loop : WrapMode.Once }, name);
+		return animation;
+	}
+
+	/// <summary>A model that WeaponAnimation plays: idle, and `attack` on AttackAnim.</summary>
+	public static Animation Weapon(string attack)
+	{
+		WeaponAnimation weapon = new GameObject("Model").AddComponent<WeaponAnimation>();
+		weapon.idleAnimationName = "idle";
+		weapon.attackAnimationName = new[] { attack };
+		return Clips(weapon.gameObject, "idle", attack);
+	}
+
+	/// <summary>What the engine logs (Debug writes to the console) while `run` goes.</summary>
+	public static string Logged(Action run)
+	{
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try { run(); } finally { Console.SetOut(console); }
+		return log.ToString();
+	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Blocksters.Performance;
 using Blocksters.Terrain.chunk;
 using UnityEngine;
@@ -11,16 +10,6 @@ public class SmallComponentTests : IDisposable
 	public SmallComponentTests() { EngineHost.Reset(); }
 	public void Dispose() { EngineHost.Reset(); TerrainLoader.GlobalPersistence = null; }
 
-	/// <summary>What the engine logs (Debug writes to the console) while `run` goes.</summary>
-	static string Logged(Action run)
-	{
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try { run(); } finally { Console.SetOut(console); }
-		return log.ToString();
-	}
-
 	[Fact]
 	public void LoggingCountersAndUnloadReachTheLog()
 	{
@@ -31,7 +20,7 @@ public class SmallComponentTests : IDisposable
 		unload.settings.allowUnload = true;
 		unload.unloadEvery = 0.5f;
 		new GameObject("Cleanup").AddComponent<Cleanup>().assets = new UnityEngine.Object[] { new Texture2D(2, 2) };
-		string log = Logged(() => {
+		string log = Scene.Logged(() => {
 			Scene.Terrain(new GameObject("Player").transform, "logged");
 			Assert.True(Scene.StepUntil(() => PerformanceMonitor.Counters.Exists(c => c.Name == "Chunk generation" && c.Count > 0)));
 			EngineHost.Run(0.5f);
@@ -55,16 +44,9 @@ public class SmallComponentTests : IDisposable
 		auto.transform.position = new Vector3(5, 0, 0);
 		GameSettings settings = Scene.Settings();
 		settings.guiCamera = new GameObject("GUI Camera").AddComponent<Camera>();
-		FloatPreference scale = new GameObject("GUI Scale").AddComponent<FloatPreference>();
-		scale.slider = scale.gameObject.AddComponent<UISlider>();
-		scale.label = scale.gameObject.AddComponent<UILabel>();
-		scale.sliderlabel = "Scale {0}";
-		scale.translate = false;
+		FloatPreference scale = Scene.Preference<FloatPreference>(settings, "GUI Scale", "GUIScale", "Scale {0}");
 		scale.min = 0.5f;
 		scale.max = 2;
-		scale.eventReceiver = settings.gameObject;
-		scale.functionName = "GUIScale";
-		scale.Key = "GUI Scale";
 		scale.gameObject.AddComponent<DefaultGuiScale>().guiScale = scale;
 		EngineHost.Step(0.02f);
 
@@ -179,21 +161,10 @@ public class SmallComponentTests : IDisposable
 		Assert.True(lable == null);
 	}
 
-	static Animation Clips(GameObject go, params string[] names)
-	{
-		Animation animation = go.AddComponent<Animation>();
-		foreach (string name in names)
-			animation.AddClip(new AnimationClip { length = 0.3f, wrapMode = name == "idle" ? WrapMode.Loop : WrapMode.Once }, name);
-		return animation;
-	}
-
 	[Fact]
 	public void WeaponAndDigAnimationsPlayOverIdle()
 	{
-		WeaponAnimation weapon = new GameObject("Sword").AddComponent<WeaponAnimation>();
-		weapon.idleAnimationName = "idle";
-		weapon.attackAnimationName = new[] { "slash" };
-		Animation sword = Clips(weapon.gameObject, "idle", "slash");
+		Animation sword = Scene.Weapon("slash");
 		GameObject selector = new GameObject("Selector");
 		selector.tag = "Selector";
 		Digger digger = selector.AddComponent<Digger>();
@@ -201,11 +172,11 @@ public class SmallComponentTests : IDisposable
 		DigAnimation dig = new GameObject("Pick").AddComponent<DigAnimation>();
 		dig.idleAnimationName = "idle";
 		dig.digAnimationName = new[] { "dig" };
-		Animation pick = Clips(dig.gameObject, "idle", "dig");
+		Animation pick = Scene.Clips(dig.gameObject, "idle", "dig");
 		EngineHost.Step(0.05f);
 		Assert.Equal(-1, sword["idle"].layer);
 		Assert.True(sword.IsPlaying("idle") && !sword.IsPlaying("slash"));
-		weapon.SendMessage("AttackAnim");
+		sword.SendMessage("AttackAnim");
 		EngineHost.Step(0.05f);
 		Assert.True(sword.IsPlaying("slash") && sword.IsPlaying("idle"));
 		Assert.Same(digger, dig.digger);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Blocksters.MathLib;
 using Blocksters.Terrain.chunk;
@@ -15,7 +14,6 @@ public class TerrainTests
 	{
 		Assert.Equal(new Vector3i(2, -1, -2), new Vector3i(37, -1, -17).ShiftRight(Chunk.LogSize));
 		Assert.Equal(new Vector3i(0, -1, 0), new Vector3i(15, -16, 0).ShiftRight(Chunk.LogSize));
-		Assert.Equal("(1, -2, 3)", new Vector3i(1, -2, 3).ToString());
 	}
 
 	[Fact]

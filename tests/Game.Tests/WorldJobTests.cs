@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Blocksters.MathLib;
 using Blocksters.Terrain;
 using Blocksters.Terrain.chunk;
@@ -164,9 +163,8 @@ public class WorldJobTests : IDisposable
 		player.tag = "Player";
 		terrain = Scene.Terrain(player.transform);
 		Scene.Settings().enableSound = true;
-		GameObject sound = new GameObject("Door sound");
+		GameObject sound = Scene.Sound().gameObject;
 		sound.tag = "DoorSound";
-		sound.AddComponent<AudioSource>().clip = new AudioClip();
 		DoorsSound doors = new GameObject("Doors").AddComponent<DoorsSound>();
 		Scene.MainCamera().transform.position = new Vector3(0.5f, 200.5f, 0.5f);
 		new GameObject("GUI Camera").AddComponent<UICamera>();
@@ -243,15 +241,8 @@ public class WorldJobTests : IDisposable
 		db.items.Add(new InvBaseItem { name = "Sword" });
 		db.items.Add(new InvBaseItem { name = "Apple" });
 		new GameObject("Logger").AddComponent<ItemLogger>().databases = new InvDatabase[] { db };
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try {
-			EngineHost.Step(0.05f);
-		} finally {
-			Console.SetOut(console);
-		}
-		Assert.Contains("Item list" + Environment.NewLine + "Sword" + Environment.NewLine + "Apple", log.ToString());
+		string log = Scene.Logged(() => EngineHost.Step(0.05f));
+		Assert.Contains("Item list" + Environment.NewLine + "Sword" + Environment.NewLine + "Apple", log);
 	}
 
 	[Fact]

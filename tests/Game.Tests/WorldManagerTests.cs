@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -57,14 +56,8 @@ public class WorldManagerTests : IDisposable
 		tool.playerMana.equipment = health.equipment;
 		tool.playerMana.manaIcons = Scene.Icons(10);
 		tool.inventoryCollector = player.AddComponent<InventoryCollector>();
-		Inventory inventory = tool.inventory = new GameObject("InventoryScript").AddComponent<Inventory>();
-		inventory.enabled = false;
-		foreach (FieldInfo f in typeof(Inventory).GetFields())
-			if (f.FieldType == typeof(GameObject))
-				f.SetValue(inventory, new GameObject(f.Name));
-		inventory.guiCamera = new GameObject("GUI Camera").AddComponent<Camera>();
-		inventory.guiCameraScript = inventory.guiCamera.gameObject.AddComponent<UICamera>();
-		inventory.settingsCamera = new GameObject("Settings Camera").AddComponent<Camera>();
+		tool.inventory = Scene.Panels();
+		tool.inventory.enabled = false;
 		EngineHost.Step(0.02f);
 		Assert.False(TerrainLoader.Exploring);
 		tool.TeleportTo("Far Away");

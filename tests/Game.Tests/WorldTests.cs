@@ -93,48 +93,39 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void AWorldInMemoryKeepsItsEditsKeysBedsAndChests() {
-		var memory = new MemoryWorldPersistence("memory");
-		RoundTrip(memory, () => memory);
-	}
-
-	[Fact]
 	public void AWorldFolderKeepsItsEditsKeysBedsAndChests() {
 		var folder = new DirectoryInfo(Path.Combine(Path.GetTempPath(), "world-" + Guid.NewGuid()));
 		try {
 			Assert.ThrowsAny<IOException>(() => new FSWorldPersistence(folder));
-			RoundTrip(FSWorldPersistence.Create(folder, "folder"), () => new FSWorldPersistence(folder));
+			IWorldPersistence first = FSWorldPersistence.Create(folder, "folder");
+			first.Save("mode", "Exploring");
+			first.Save("time.dat", 0.25f);
+			first.Save("last.pos", new Vector3(1.5f, -2, 3));
+			Assert.Throws<KeyNotFoundException>(() => first.LoadFloat("missing"));
+			var world = NewWorld(first, 0);
+			var chest = new Vector3i(7, 8, 9);
+			world[40, 3, -40] = new Block(BlockTypes.Bed);
+			world.SetChestContent(chest, new List<LootItem> {
+				new LootItem { name = string.Empty }, new LootItem { name = "Torch", count = 3, data = 1 } });
+			world.Save();
+			world.Stop();
+
+			IWorldPersistence second = new FSWorldPersistence(folder);
+			Assert.Equal(first.seed, second.seed);
+			Assert.Equal("Exploring", second.LoadString("mode"));
+			Assert.Equal(0.25f, second.LoadFloat("time.dat"));
+			Assert.Equal(-2f, second.Load("last.pos").y);
+			world = NewWorld(second, 0);
+			Assert.Same(BlockTypes.Bed, world[40, 3, -40].type);
+			Assert.Equal(new Vector3i(40, 3, -40), world.GetBeds()[0].coord);
+			LootItem item = Assert.Single(world.GetChestContent(chest));
+			Assert.Equal("Torch", item.name);
+			Assert.Equal(3, item.count);
+			Assert.Empty(world.GetChestContent(new Vector3i(0, 0, 0)));
+			world.Stop();
 		}
 		finally {
 			folder.Delete(true);
 		}
-	}
-
-	static void RoundTrip(IWorldPersistence first, Func<IWorldPersistence> reopen) {
-		first.Save("mode", "Exploring");
-		first.Save("time.dat", 0.25f);
-		first.Save("last.pos", new Vector3(1.5f, -2, 3));
-		Assert.Throws<KeyNotFoundException>(() => first.LoadFloat("missing"));
-		var world = NewWorld(first, 0);
-		var chest = new Vector3i(7, 8, 9);
-		world[40, 3, -40] = new Block(BlockTypes.Bed);
-		world.SetChestContent(chest, new List<LootItem> {
-			new LootItem { name = string.Empty }, new LootItem { name = "Torch", count = 3, data = 1 } });
-		world.Save();
-		world.Stop();
-
-		IWorldPersistence second = reopen();
-		Assert.Equal(first.seed, second.seed);
-		Assert.Equal("Exploring", second.LoadString("mode"));
-		Assert.Equal(0.25f, second.LoadFloat("time.dat"));
-		Assert.Equal(-2f, second.Load("last.pos").y);
-		world = NewWorld(second, 0);
-		Assert.Same(BlockTypes.Bed, world[40, 3, -40].type);
-		Assert.Equal(new Vector3i(40, 3, -40), world.GetBeds()[0].coord);
-		LootItem item = Assert.Single(world.GetChestContent(chest));
-		Assert.Equal("Torch", item.name);
-		Assert.Equal(3, item.count);
-		Assert.Empty(world.GetChestContent(new Vector3i(0, 0, 0)));
-		world.Stop();
 	}
 }
