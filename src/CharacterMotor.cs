@@ -116,7 +116,7 @@ public class CharacterMotor : MonoBehaviour {
 
 		Vector3 v = movement.velocity;
 		if (flying.flying) {
-			v = Vector3.MoveTowards(v, inputMoveDirection * flying.flySpeed + (inputJump ? Vector3.up * flying.flySpeed : Vector3.zero), movement.maxAirAcceleration * dt);
+			v = Vector3.MoveTowards(v, Vector3.ClampMagnitude(inputMoveDirection, 1) * flying.flySpeed + (inputJump ? Vector3.up * flying.flySpeed : Vector3.zero), movement.maxAirAcceleration * dt);
 		}
 		else {
 			float accel = grounded ? movement.maxGroundAcceleration : movement.maxAirAcceleration;
@@ -145,6 +145,9 @@ public class CharacterMotor : MonoBehaviour {
 		movement.velocity = v;
 		CollisionFlags flags = controller.Move(v * dt);
 		movement.velocity = (transform.position - pos) / dt;
+		// Landed: no downward speed is kept, so the next frame does not report the landing again.
+		if ((flags & CollisionFlags.CollidedBelow) != 0)
+			movement.velocity.y = Mathf.Max(0, movement.velocity.y);
 		grounded = (flags & CollisionFlags.CollidedBelow) != 0 && !flying.flying;
 		if (grounded || swimming.swimming || climb.climb || flying.flying)
 			jumping.jumping = false;

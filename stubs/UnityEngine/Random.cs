@@ -5,6 +5,8 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random();
 
+		public static int seed { set { rng = new System.Random(value); } }
+
 		public static float value { get { return (float)rng.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (max - min) * value; }
 		public static int Range(int min, int max) { return max > min ? rng.Next(min, max) : min; }

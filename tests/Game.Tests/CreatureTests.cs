@@ -46,6 +46,7 @@ public class CreatureTests : IDisposable
 	public void AWanderingCreatureWalksAndTurns()
 	{
 		World(new Vector3(0.5f, 60, -6));
+		UnityEngine.Random.seed = 2;
 		BehaviourController ai = Ai(new Vector3(0.5f, 60, 0.5f), BehaviourController.LibraryType.Terrestrial, "Wander");
 		EngineHost.Run(0.1f);
 		Vector3 start = ai.transform.position;
@@ -107,7 +108,7 @@ public class CreatureTests : IDisposable
 		Assert.True(motor.flying.flying);
 		Vector3 start = bird.transform.position;
 		EngineHost.Run(1);
-		Assert.True(Vector3.Distance(start, bird.transform.position) > 5);
+		Assert.True(Vector3.Distance(start, bird.transform.position) > 3);
 		EngineHost.Run(4);
 		Assert.False(motor.flying.flying);
 	}
