@@ -9,7 +9,8 @@
 // A node named N calls the agent's InitNAction / TickNAction / ResetNAction (…Decorator), found once
 // by name, taking (Tree sender, string stringParameter, float floatParameter, IAgent agent, object data)
 // or (Tree sender); without such a method, IAgent.Tick(sender, init) or IAgent.Reset(sender).
-// Action: Init on its first tick; while that gives Running, Tick on that and every later tick.
+// Action: Init on its first tick; while that gives Running, Tick on that and every later tick
+// (an action with a Tick handler and no Init handler goes on to Tick at once).
 // Decorator: Init on its first tick (Failure ends it), then each tick its Tick guards the child:
 //   Failure stops the child and fails; Success runs the child, whose result it gives;
 //   Running runs the child and starts it again when it ends, staying Running.
@@ -120,6 +121,7 @@ namespace Behave.Runtime
 			MethodInfo m = m_Handlers[which];
 			if (m == null)
 			{
+				if (which == 0 && m_Handlers[1] != null) return BehaveResult.Running;
 				if (which < 2) return tree.agent.Tick(tree, which == 0);
 				tree.agent.Reset(tree);
 				return BehaveResult.Success;

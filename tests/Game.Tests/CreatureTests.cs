@@ -57,12 +57,21 @@ public class CreatureTests : IDisposable
 	}
 
 	[Fact]
-	public void AHostileCreatureInRangeAttacksThePlayer()
+	public void AHostileCreatureClosesInAttacksThePlayerAndEvadesWhenHurt()
 	{
-		World(new Vector3(0.5f, 60, 2.5f));
-		Ai(new Vector3(0.5f, 60, 0.5f), BehaviourController.LibraryType.Wild, "Hostile");
-		EngineHost.Run(0.5f);
+		World(new Vector3(6.5f, 60, 0.5f));
+		BehaviourController ai = Ai(new Vector3(0.5f, 60, 0.5f), BehaviourController.LibraryType.Wild, "Hostile");
+		ai.GetComponent<AICharacterMotor>().rotationSpeed = 5;
+		for (int i = 0; i < 100 && player.curHealth == 100; i++)
+			EngineHost.Step(0.05f);
 		Assert.Equal(90, player.curHealth);
+		Assert.True((player.transform.position - ai.transform.position).magnitude <= ai.attackRange);
+
+		ai.GetComponent<Health>().curHealth = 20;
+		EngineHost.Run(1.5f);
+		float distance = (player.transform.position - ai.transform.position).magnitude;
+		EngineHost.Run(1);
+		Assert.True((player.transform.position - ai.transform.position).magnitude > distance + 1);
 	}
 
 	public class KillLog : MonoBehaviour
