@@ -46,7 +46,7 @@ public class InventoryCollector : MonoBehaviour
         int count = 0;
         foreach (InvGameItem storageItem in storage)
         {
-            if (storageItem == null || storageItem.baseItem == null)
+            if (storageItem == null || storageItem.baseItem == null || storageItem.count <= 0)
             {
                 count++;
             }
@@ -161,9 +161,9 @@ public class InventoryCollector : MonoBehaviour
     }
 
     /// <summary>
-    /// Merges into the first stack with the same name and data, or else fills the first null slot.
-    /// Returns false when the name is unknown or no slot is null. OnCollect receives the whole
-    /// stack, not just the added amount.
+    /// Merges into the first stack with the same name and data, or else fills the first null or
+    /// used-up slot. Returns false when the name is unknown or no slot is free. OnCollect receives
+    /// the whole stack, not just the added amount.
     /// </summary>
     public bool Collect(string name,byte data,int count)
     {
@@ -213,9 +213,9 @@ public class InventoryCollector : MonoBehaviour
         for (int i = 0; i < storage.size;i++ )
         {
             InvGameItem invItem = storage[i];
-            // Only null slots are taken here, while EmptyCount also counts items without a
-            // baseItem.
-            if (invItem == null)
+            // Null slots and used-up stacks are taken here, while EmptyCount also counts items
+            // without a baseItem.
+            if (invItem == null || invItem.count <= 0)
             {
                 newItem = new InvGameItem(InvDatabase.FindItemID(item));
                 newItem.data = data;

@@ -186,6 +186,9 @@ public class ItemTests : IDisposable
 		inv.Consume();
 		Assert.Equal(0, inv.Count("Dirt", -1));
 		Assert.Null(inv.equiped());
+		Assert.Equal(8, inv.EmptyCount());
+		Assert.True(inv.Collect("Rock", 0, 1) && inv.Collect("Apple", 0, 1));
+		Assert.Equal("Apple", inv.storage[1].baseItem.name);	// the used-up stack's slot takes a new item
 	}
 
 	[Fact]
