@@ -12,6 +12,7 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 	}
 
+	[System.Serializable]
 	public class AnimationState
 	{
 		internal float startTime;
@@ -25,7 +26,7 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		readonly List<AnimationState> states = new List<AnimationState>();
+		List<AnimationState> states = new List<AnimationState>();
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
