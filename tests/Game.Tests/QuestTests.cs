@@ -137,7 +137,7 @@ public class QuestTests : IDisposable
 		entry.description = New<UILabel>();
 		entry.ShowQuest(quest);
 		Assert.Equal("Build_A_Wall", entry.title.text);
-		Assert.EndsWith(": 0 of 2 placed\n", entry.description.text);
+		Assert.Equal("Dirt: 0 of 2 placed\n", entry.description.text);
 	}
 
 	[Fact]
