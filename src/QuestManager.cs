@@ -15,7 +15,8 @@ public class QuestManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Waits a frame so every step has run its Start before it begins.
+	/// Waits a frame so every step has run its Start before it begins; then the NPC menu and the
+	/// story show the current step of the first quest not yet completed.
 	/// </summary>
 	System.Collections.IEnumerator Start()
 	{
@@ -24,6 +25,12 @@ public class QuestManager : MonoBehaviour
 		{
 			if (q.active)
 				q.step.BeginStep();
+		}
+		Quest first = System.Array.Find(quests, q => !q.IsCompleted());
+		if (first != null)
+		{
+			menu.ShowMenu(first.step.menu);
+			storyLabel.text = first.step.GetStory();
 		}
 	}
 

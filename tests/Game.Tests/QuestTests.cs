@@ -58,9 +58,8 @@ public class QuestTests : IDisposable
 		greet.menu = new[] { new Step.Action { text = "Accept", accept = true, next = work },
 			new Step.Action { text = "Locked", dependencies = new[] { locked } } };
 		work.menu = new[] { new Step.Action { text = "Bye", close = true } };
-		EngineHost.Step(0.02f);
+		EngineHost.Run(0.1f);
 		Transform menu = manager.menu.transform;
-		manager.menu.ShowMenu(greet.menu);
 		Assert.Equal(1, menu.childCount);
 		Assert.Equal("Accept", menu.GetChild(0).GetComponent<UILabel>().text);
 		menu.GetChild(0).SendMessage("OnClick");
