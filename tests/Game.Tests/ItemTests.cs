@@ -186,6 +186,9 @@ public class ItemTests : IDisposable
 		inv.Consume();
 		Assert.Equal(0, inv.Count("Dirt", -1));
 		Assert.Null(inv.equiped());
+		Assert.Equal(8, inv.EmptyCount());
+		Assert.True(inv.Collect("Rock", 0, 1) && inv.Collect("Apple", 0, 1));
+		Assert.Equal("Apple", inv.storage[1].baseItem.name);	// the used-up stack's slot takes a new item
 	}
 
 	[Fact]
@@ -228,14 +231,17 @@ public class ItemTests : IDisposable
 		ChestStorage chest = go.AddComponent<ChestStorage>();
 		chest.size = 4;
 		chest.terrain = terrain;
-		ChestComponent box = new GameObject("Chest").AddComponent<ChestComponent>();
-		box.transform.position = new Vector3(3.5f, 60, 4.5f);
-		box.animation = box.gameObject.AddComponent<Animation>();
+		ChestComponent model = new GameObject("Chest").AddComponent<ChestComponent>();
+		model.animation = model.gameObject.AddComponent<Animation>();
+		model.animation.AddClip(new AnimationClip(), "open");
+		EngineHost.MakePrefab(model.gameObject);
+		ChestComponent box = (ChestComponent)UnityEngine.Object.Instantiate(model, new Vector3(3.5f, 60, 4.5f), Quaternion.identity);
 		inv.Collect("Dirt", 0, 2);
 		UIItemSlot mine = Scene.Slot(equipment, inv.storage, 0), theirs = Scene.Slot(equipment, chest, 0);
 		EngineHost.Step(0.05f);
 		box.SendMessage("OnClick");
 		Assert.Equal(4, chest[0].count);
+		Assert.True(box.animation.IsPlaying("open"));
 		mine.SendMessage("OnClick");
 		theirs.SendMessage("OnClick");
 		LootItem saved = terrain.world.GetChestContent(at)[0];
