@@ -154,18 +154,18 @@ public class CharacterMotor : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The input flattened onto the ground, its length capped at 1, scaled per direction by the
-	/// forward, sideways and backwards speeds relative to the object's facing.
+	/// The input flattened onto the ground, its length capped at 1, keeping its direction and scaled
+	/// by the top speed in that direction relative to the object's facing: an ellipse through the
+	/// sideways speed and the forward or backwards speed.
 	/// </summary>
 	Vector3 DesiredHorizontalVelocity() {
 		Vector3 h = new Vector3(inputMoveDirection.x, 0, inputMoveDirection.z);
 		if (h == Vector3.zero)
 			return Vector3.zero;
-		Vector3 local = transform.InverseTransformDirection(h.normalized * Mathf.Min(1, inputMoveDirection.magnitude));
-		local.x *= movement.maxSidewaysSpeed;
-		local.y = 0;
-		local.z *= local.z > 0 ? movement.maxForwardSpeed : movement.maxBackwardsSpeed;
-		return transform.TransformDirection(local);
+		Vector3 local = transform.InverseTransformDirection(h.normalized);
+		float ahead = local.z > 0 ? movement.maxForwardSpeed : movement.maxBackwardsSpeed;
+		float top = 1 / new Vector2(local.x / movement.maxSidewaysSpeed, local.z / ahead).magnitude;
+		return h.normalized * top * Mathf.Min(1, inputMoveDirection.magnitude);
 	}
 
 	/// <summary>A solid block one step up ahead with room above it.</summary>

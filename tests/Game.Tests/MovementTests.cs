@@ -59,6 +59,11 @@ public class MovementTests : IDisposable
 		EngineHost.Run(1);
 		Assert.Equal(z, motor.transform.position.z, 3);
 		Assert.Equal(Dry.x, motor.transform.position.x, 3);
+		Input.SetAxis("Horizontal", 1);
+		Input.SetAxis("Vertical", 1);
+		EngineHost.Run(0.5f);
+		Vector3 moved = motor.transform.position - new Vector3(Dry.x, 60, z);
+		Assert.Equal(45, Math.Atan2(moved.x, moved.z) * Mathf.Rad2Deg, 1);
 	}
 
 	[Fact]
