@@ -79,6 +79,9 @@ public class UICheckbox : UIValueWidget
 			Send(mChecked);
 		}
 	}
+
+	// A click toggles the value.
+	void OnClick() { isChecked = !isChecked; }
 }
 
 public class UISlider : UIValueWidget

@@ -97,8 +97,17 @@ public class MovementTests : IDisposable
 		PlayerMana mana = motor.GetComponent<PlayerMana>();
 		mana.equipment = motor.gameObject.AddComponent<InvEquipment>();
 		mana.manaIcons = Scene.Icons(10);
+		fly.flyingIndicator.isChecked = false;
+		fly.flyingIndicator.eventReceiver = motor.gameObject;
+		fly.flyingIndicator.functionName = "OnFly";
+		Inventory inv = Scene.Panels();
+		inv.functionButtons = new GameObject[6];
+		inv.functionButtons[5] = fly.flyingIndicator.gameObject;
+		inv.settingsCamera.gameObject.active = false;
 		EngineHost.Step(0.05f);
-		motor.SendMessage("OnFly", true);
+		Input.SetButton("Fly", true);
+		EngineHost.Step(0.05f);
+		Input.SetButton("Fly", false);
 		motor.SetInputJump(true);
 		EngineHost.Run(1);
 		Assert.True(motor.flying.flying);
