@@ -7,6 +7,7 @@ using Blocksters.Terrain.chunk;
 /// a velocity (walking, jumping, flying, swimming, climbing) and moves through the
 /// EllipseCharacterController, keeping the velocity that the move actually made.
 /// </summary>
+[RequireComponent(typeof(CharacterController))]
 [RequireComponent(typeof(EllipseCharacterController))]
 [AddComponentMenu("Character/Character Motor")]
 public class CharacterMotor : MonoBehaviour {

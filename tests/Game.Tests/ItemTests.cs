@@ -38,8 +38,8 @@ public class ItemTests : IDisposable
 	}
 
 	/// <summary>
-	/// A still world with a rock floor at y 59 (x, z -3..3); the player standing on it at (0.5, 61,
-	/// 0.5) (CharacterController, Experience) with the inventory; the Settings object
+	/// A still world with a rock floor at y 59 (x, z -3..3); the player standing on it at (0.5, 60,
+	/// 0.5) (CharacterMotor as the example builds it, Experience) with the inventory; the Settings object
 	/// "InventoryScript" (GameSettings, StatsCollector); the GUI camera; and the EventFallthrough
 	/// object, whose child "Selector" (returned) looks from the player's eyes toward `look`.
 	/// </summary>
@@ -48,8 +48,8 @@ public class ItemTests : IDisposable
 		terrain = Scene.StillTerrain("items");
 		Scene.Floor(terrain, 3);
 		Inventory();
-		player.transform.position = new Vector3(0.5f, 61, 0.5f);
-		player.AddComponent<CharacterController>();
+		player.transform.position = new Vector3(0.5f, 60, 0.5f);
+		player.AddComponent<CharacterMotor>();
 		Experience experience = player.AddComponent<Experience>();
 		experience.enabled = false;
 		experience.label = player.AddComponent<UILabel>();
