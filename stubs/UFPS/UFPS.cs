@@ -73,11 +73,13 @@ public class vp_Spring
 
 public static class vp_SmoothRandom
 {
-	// Smooth noise in -1..1 on each axis, moving with Time.time * speed.
+	// The change over the last step (Time.deltaTime) of smooth noise in -1..1 on each axis moving
+	// with Time.time * speed: centred on zero and small per step, so the callers, which add it as a
+	// force each step, move their springs along the noise.
 	public static Vector3 GetVector3Centered(float speed)
 	{
-		float t = Time.time * speed;
-		return new Vector3(Noise(t, 0f), Noise(t, 11.3f), Noise(t, 27.7f));
+		float t = Time.time * speed, last = (Time.time - Time.deltaTime) * speed;
+		return new Vector3(Noise(t, 0f) - Noise(last, 0f), Noise(t, 11.3f) - Noise(last, 11.3f), Noise(t, 27.7f) - Noise(last, 27.7f));
 	}
 
 	static float Noise(float t, float offset)

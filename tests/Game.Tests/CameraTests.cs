@@ -56,6 +56,11 @@ public class CameraTests : IDisposable
 		Assert.True(effect.isEarthQuakeActive);
 		EngineHost.Run(1.5f);
 		Assert.False(effect.isEarthQuakeActive);
+		effect.DoEarthQuake(0.1f, 0.1f, 10);
+		float far = 0;
+		for (int i = 0; i < 200; i++, far = Mathf.Max(far, camera.transform.localPosition.magnitude))
+			EngineHost.Step(0.05f);
+		Assert.InRange(far, 0, 1);
 		float roll = camera.transform.localEulerAngles.z;
 		effect.ShakeSpeed = 1;
 		effect.ShakeAmplitude = new Vector3(0, 0, 1);
