@@ -28,8 +28,9 @@ public class AABBCharacterController : MonoBehaviour {
 
 	/// <summary>
 	/// Moves in steps of at most a quarter block, y first, then x and z; an axis that meets a solid
-	/// block stops at the contact and reports its side. Any contact sends OnTerrainColliderHit to
-	/// the object before the caller sees the result.
+	/// block stops at the contact and reports its side. A body already in solid blocks (set there
+	/// from outside) is stopped only by a move that takes it deeper. Any contact sends
+	/// OnTerrainColliderHit to the object before the caller sees the result.
 	/// </summary>
 	public CollisionFlags Move(Vector3 motion) {
 		IWorld world = World;
@@ -44,19 +45,20 @@ public class AABBCharacterController : MonoBehaviour {
 				int a = k == 0 ? 1 : k == 1 ? 0 : 2;
 				if (step[a] == 0)
 					continue;
+				float depth = Depth(world, pos);
 				Vector3 next = pos;
 				next[a] += step[a];
-				if (!Blocked(world, next)) {
+				if (Depth(world, next) <= depth) {
 					pos = next;
 					continue;
 				}
-				// Bisect for the contact point, keeping the free side.
+				// Bisect for the contact point, keeping the side no deeper than the start.
 				float lo = 0, hi = 1;
 				for (int i = 0; i < 8; i++) {
 					float mid = (lo + hi) * 0.5f;
 					next = pos;
 					next[a] += step[a] * mid;
-					if (Blocked(world, next)) hi = mid; else lo = mid;
+					if (Depth(world, next) > depth) hi = mid; else lo = mid;
 				}
 				pos[a] += step[a] * lo;
 				flags |= a != 1 ? CollisionFlags.CollidedSides : step.y < 0 ? CollisionFlags.CollidedBelow : CollisionFlags.CollidedAbove;
@@ -69,22 +71,25 @@ public class AABBCharacterController : MonoBehaviour {
 		return flags;
 	}
 
-	bool Blocked(IWorld world, Vector3 pos) {
+	/// <summary>How deep the shape at pos lies in the solid blocks it overlaps; 0 when it is free.</summary>
+	float Depth(IWorld world, Vector3 pos) {
 		Vector3 c = pos + center;
 		Vector3 min = c - extents, max = c + extents;
+		float depth = 0;
 		for (int x = Mathf.FloorToInt(min.x); x < max.x; x++)
 			for (int y = Mathf.FloorToInt(min.y); y < max.y; y++)
 				for (int z = Mathf.FloorToInt(min.z); z < max.z; z++)
-					if (world[x, y, z].IsSolid && Overlaps(c, x, y, z))
-						return true;
-		return false;
+					if (world[x, y, z].IsSolid)
+						depth = Mathf.Max(depth, Overlap(c, x, y, z));
+		return depth;
 	}
 
 	/// <summary>
-	/// Whether the shape centred at c overlaps the unit cell (x, y, z); the box does whenever the
-	/// cell lies in its bounds.
+	/// How deep the shape centred at c lies in the unit cell (x, y, z), above 0 when they overlap;
+	/// for the box, the shortest push that separates them.
 	/// </summary>
-	protected virtual bool Overlaps(Vector3 c, int x, int y, int z) {
-		return true;
+	protected virtual float Overlap(Vector3 c, int x, int y, int z) {
+		Vector3 d = c - new Vector3(x + 0.5f, y + 0.5f, z + 0.5f);
+		return Mathf.Min(extents.x + 0.5f - Mathf.Abs(d.x), Mathf.Min(extents.y + 0.5f - Mathf.Abs(d.y), extents.z + 0.5f - Mathf.Abs(d.z)));
 	}
 }

@@ -10,10 +10,10 @@ public class EllipseCharacterController : AABBCharacterController {
 		extents = new Vector3(0.3f, 0.9f, 0.3f);
 	}
 
-	protected override bool Overlaps(Vector3 c, int x, int y, int z) {
+	protected override float Overlap(Vector3 c, int x, int y, int z) {
 		float dx = (c.x - Mathf.Clamp(c.x, x, x + 1)) / extents.x;
 		float dy = (c.y - Mathf.Clamp(c.y, y, y + 1)) / extents.y;
 		float dz = (c.z - Mathf.Clamp(c.z, z, z + 1)) / extents.z;
-		return dx * dx + dy * dy + dz * dz < 1;
+		return 1 - (dx * dx + dy * dy + dz * dz);
 	}
 }

@@ -178,31 +178,46 @@ public class MovementTests : IDisposable
 	[Fact]
 	public void CarToolDrivesTheCarFromResourcesAndGivesControlBack()
 	{
-		Scene.MainCamera();
-		CharacterMotor motor = Player(Dry);
+		Camera camera = Scene.MainCamera();
+		CharacterMotor motor = Player(Dry + Vector3.up);
+		camera.transform.parent = motor.transform;
+		camera.gameObject.AddComponent<TouchLook>();
+		camera.gameObject.AddComponent<CameraEffect>();
+		GameObject coal = new GameObject("Coal");
+		coal.tag = "CoalCount";
+		new GameObject("Label").AddComponent<UILabel>().transform.parent = coal.transform;
+		Scene.Settings();
+		Scene.Item(Scene.Items(), "Coal Ore", InvBaseItem.Slot.None);
+		Scene.Inventory(motor.gameObject).Collect("Coal Ore", 0, 5);
 		FPSInputController input = motor.gameObject.AddComponent<FPSInputController>();
 		GameObject car = new GameObject("Car");
-		car.transform.position = Dry;
+		car.transform.position = Dry + Vector3.up;
 		CarMotor carMotor = car.AddComponent<CarMotor>();
 		GameObject body = new GameObject("Body");
-		body.active = false;
 		body.transform.parent = car.transform;
 		carMotor.car = body.AddComponent<Car>();
-		carMotor.car.canDrive = true;
+		carMotor.car.carMotor = carMotor;
+		carMotor.car.audioSource = Scene.Sound().gameObject;
+		carMotor.car.animations = new Animation[0];
+		carMotor.car.wheels = new GameObject[0];
 		Resources.Register("Cars/Car", EngineHost.MakePrefab(car));
 		CarTool tool = new GameObject("CarTool").AddComponent<CarTool>();
 		tool.carResource = "Cars/Car";
 		tool.playerMotor = motor;
 		tool.controller = input;
 		tool.touchControl = motor.gameObject.AddComponent<TouchControl>();
+		// The car drops onto the floor; Car's Slerp that pins the player to it leaves him a little in it.
 		Input.SetAxis("Vertical", 1);
 		EngineHost.Run(1);
 		Assert.NotSame(motor, input.motor);
 		Assert.True(input.motor.transform.position.z > 4);
-		Assert.Equal(Dry.z, motor.transform.position.z, 3);
+		Assert.Equal(input.motor.transform.position.z, motor.transform.position.z, 2);
 		tool.enabled = false;
 		Assert.Same(motor, input.motor);
 		Assert.True(motor.enabled);
+		float z = motor.transform.position.z;
+		EngineHost.Run(0.5f);
+		Assert.True(motor.transform.position.z > z + 2);
 	}
 
 	[Fact]
