@@ -56,11 +56,12 @@ public class CameraTests : IDisposable
 		Assert.True(effect.isEarthQuakeActive);
 		EngineHost.Run(1.5f);
 		Assert.False(effect.isEarthQuakeActive);
+		UnityEngine.Random.seed = 1;
 		effect.DoEarthQuake(0.1f, 0.1f, 10);
 		float far = 0;
 		for (int i = 0; i < 200; i++, far = Mathf.Max(far, camera.transform.localPosition.magnitude))
 			EngineHost.Step(0.05f);
-		Assert.InRange(far, 0, 1);
+		Assert.InRange(far, 0, 0.75f);
 		float roll = camera.transform.localEulerAngles.z;
 		effect.ShakeSpeed = 1;
 		effect.ShakeAmplitude = new Vector3(0, 0, 1);
