@@ -60,6 +60,16 @@ public class FGWorker : MonoBehaviour {
 			hijobs.Enqueue(job);
 	}
 	
+	/// <summary>
+	/// Drops every queued job. Called from the main thread once no other thread submits.
+	/// </summary>
+	public void clear() {
+		while (hijobs.count() > 0)
+			hijobs.Dequeue();
+		while (jobs.count() > 0)
+			jobs.Dequeue();
+	}
+	
 	void Start() {
 		mainThread = System.Threading.Thread.CurrentThread;
 	}

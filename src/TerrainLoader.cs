@@ -296,11 +296,12 @@ public class TerrainLoader : MonoBehaviour
 		persistence = manager.Load(name);
 		GlobalPersistence = persistence;
 		
-		// The old world is unsubscribed and stopped before the scene is dropped so it cannot post
-		// loads into the cleared map.
+		// The old world is unsubscribed and stopped, and the jobs it queued dropped, before the
+		// scene is dropped so it cannot post loads into the cleared map.
 		world.ChunkLoadedEvent -= OnChunkLoaded;
 		world.ChunkDroppedEvent -= OnChunkDropped;
 		world.Stop();
+		fgworker.clear();
 		StopAllCoroutines();
 		
 		//destroy the scene

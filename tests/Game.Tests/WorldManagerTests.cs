@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -66,6 +67,25 @@ public class WorldManagerTests : IDisposable
 		Assert.Equal("far", TerrainLoader.GlobalPersistence.seed);
 		Assert.Equal("far", terrain.world.persistence.seed);
 		Assert.True(TerrainLoader.Exploring);
+	}
+
+	[Fact]
+	public void AQuickSwitchLeavesNoChunkOfTheOldWorldShown()
+	{
+		Transform player = new GameObject("Player").transform;
+		TerrainLoader terrain = Scene.Terrain(player);
+		terrain.manager = Manager();
+		terrain.manager.Create("Far Away", "far", "Survival");
+		// The old world loads its chunks, but only two frames run: the rest wait on FGWorker.
+		Assert.True(SpinWait.SpinUntil(() => terrain.world.ChunkCount > 0 && terrain.world.Pending() == 0, 10000));
+		EngineHost.Run(0.1f);
+		player.position = new Vector3(1000.5f, 0, 0.5f);
+		terrain.LoadWorld("Far Away");
+		Scene.Settle(terrain);
+		var shown = (ChunkLoader[])UnityEngine.Object.FindObjectsOfType(typeof(ChunkLoader));
+		Assert.NotEmpty(shown);
+		Assert.All(shown, c => Assert.True(c.chunk.Origin.X >= 960));
+		terrain.world.Stop();
 	}
 
 	static Transform Row(UIWorldStorage list, string name)
