@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 /// <summary>
 /// Single-block FIFO linked list with no locks: items are written at _last and read at _first.
@@ -86,7 +87,7 @@ public class LocklessQueue<T>: IQueue<T> {
         public bool IsValid {
             // _pos counts items read and _count items written; the block holds unread values while
             // _pos < _count.
-            get { return _pos < _count; }
+            get { return _pos < Volatile.Read(ref _count); }
         }
 
         /// <summary>
@@ -94,7 +95,9 @@ public class LocklessQueue<T>: IQueue<T> {
         /// </summary>
         public bool PutValue(T value) {
             if (_count < _values.Length) {
-                _values[_count++] = value;
+                // Value first, then the count, so a reader on another thread never takes an empty slot.
+                _values[_count] = value;
+                Volatile.Write(ref _count, _count + 1);
                 return true;
             }
 
