@@ -98,5 +98,14 @@ public class TerrainTests
 		Assert.DoesNotContain(mesh.vertices, v => v.x == 1 && v.y > 5 && v.y < 6);
 		Assert.Equal(BlockTypes.Bed.model, mp.getModels()[new Vector3i(1, 6, 5)]);
 		Assert.Equal(3, RYBUtil.getFace(chunk[1, 6, 5].data));
+
+		// Water on rock beside more water: faces towards the air only, in the water's hue.
+		chunk[8, 5, 5] = new Block(BlockTypes.Water);
+		chunk[9, 5, 5] = new Block(BlockTypes.Water);
+		chunk[8, 4, 5] = new Block(BlockTypes.Rock);
+		new ChunkRendererRLE3().Render(chunk).ToMesh(mesh);
+		Assert.Equal(100, mesh.vertices.Length);
+		Color32 water = RYBUtil.ToRGB32(BlockTypes.Water.GetSurface(Side.Top, 0).Hue);
+		Assert.Equal(36, mesh.colors32.Count(c => c.Equals(water)));
 	}
 }

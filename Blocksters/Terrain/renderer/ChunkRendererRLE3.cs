@@ -13,8 +13,9 @@ namespace Blocksters.Terrain.renderer
 	}
 
 	/// <summary>
-	/// One quad for each face of a solid cube block that borders anything but a solid cube (cells
-	/// beyond the chunk count as empty); model blocks are listed, not meshed. Chunk-local coordinates.
+	/// One quad for each face of a solid cube block that borders anything but a solid cube, and of a
+	/// liquid block that borders neither a solid block nor the same liquid (cells beyond the chunk
+	/// count as empty); model blocks are listed, not meshed. Chunk-local coordinates.
 	/// </summary>
 	public class ChunkRendererRLE3 : IChunkRenderer
 	{
@@ -34,23 +35,23 @@ namespace Blocksters.Terrain.renderer
 						Block b = chunk[x, y, z];
 						if (b.type.model > 0)
 							mp.models[new Vector3i(x, y, z)] = b.type.model;
-						else if (b.IsSolid)
+						else if (b.IsSolid || b.IsLiquid)
 							for (int side = 0; side < 6; side++)
 							{
 								Vector3i n = BlockFace.normal[side];
-								if (!Covers(chunk, x + n.X, y + n.Y, z + n.Z))
+								if (!Covers(chunk, b, x + n.X, y + n.Y, z + n.Z))
 									mp.AddQuad(x, y, z, corners[side], b.type.GetSurface(side, b.data));
 							}
 					}
 			return mp.vertices.Count == 0 && mp.models.Count == 0 ? null : mp;
 		}
 
-		static bool Covers(Chunk chunk, int x, int y, int z)
+		static bool Covers(Chunk chunk, Block block, int x, int y, int z)
 		{
 			if (x < 0 || y < 0 || z < 0 || x >= Chunk.Size || y >= Chunk.Size || z >= Chunk.Size)
 				return false;
 			Block b = chunk[x, y, z];
-			return b.IsSolid && b.type.model == 0;
+			return block.IsLiquid ? b.IsSolid || b.type == block.type : b.IsSolid && b.type.model == 0;
 		}
 	}
 
