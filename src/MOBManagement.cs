@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Blocksters.MathLib;
 using Blocksters.Terrain;
+using Blocksters.Terrain.chunk;
 
 /// <summary>
 /// On the object tagged MOBManager: ChunkLoader's spawners ask it to spawn creatures. Creatures are
@@ -21,8 +22,8 @@ public class MOBManagement : MonoBehaviour {
 	private Dictionary<Vector3i, List<GameObject>> spawned = new Dictionary<Vector3i, List<GameObject>>(new Vector3iEqualityComparer());
 
 	/// <summary>
-	/// Spawns on a free cell (solid below, two cells of room) around the spawner; destroyed
-	/// creatures no longer count against the limit.
+	/// Spawns on a free cell (solid below, two cells of room) around the spawner, while its block is
+	/// still a spawner; destroyed creatures no longer count against the limit.
 	/// </summary>
 	void TrySpawn(SpawnParams p) {
 		List<GameObject> live;
@@ -33,6 +34,9 @@ public class MOBManagement : MonoBehaviour {
 			return;
 
 		IWorld world = terrain.world;
+		BlockType spawner = world[p.spawnerPos.X, p.spawnerPos.Y, p.spawnerPos.Z].type;
+		if (spawner != BlockTypes.MonsterSpawner && spawner != BlockTypes.AnimalSpawner)
+			return;
 		var free = new List<Vector3>();
 		for (int x = p.spawnerPos.X - 1; x <= p.spawnerPos.X + 1; x++)
 			for (int y = p.spawnerPos.Y - 1; y <= p.spawnerPos.Y + 1; y++)

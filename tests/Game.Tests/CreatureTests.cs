@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Blocksters.MathLib;
+using Blocksters.Terrain.chunk;
 using UnityEngine;
 using Xunit;
 
@@ -124,6 +125,7 @@ public class CreatureTests : IDisposable
 		mobs.mobs = new[] { mob };
 		mobs.terrain = terrain;
 		mobs.limit = 2;
+		terrain.world[0, 59, 0] = terrain.world[4, 59, 4] = new Block(BlockTypes.MonsterSpawner);
 		var spawner = new MOBManagement.SpawnParams { mobId = 0, spawnerPos = new Vector3i(0, 59, 0) };
 		for (int i = 0; i < 3; i++)
 			mobs.SendMessage("TrySpawn", spawner);

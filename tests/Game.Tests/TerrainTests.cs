@@ -51,15 +51,15 @@ public class TerrainTests
 	}
 
 	[Fact]
-	public void ChunkReplacesItsSpawnerSetWhenASpawnerComesOrGoes()
+	public void ChunkReplacesItsSpawnerSetWhenASpawnerComesAndKeepsADugOnesPosition()
 	{
 		var chunk = new Chunk(new Vector3i(16, 0, -16));
 		var before = chunk.Spawners;
 		chunk[1, 2, 3] = new Block(BlockTypes.AnimalSpawner, 4);
 		Assert.Empty(before);
 		Assert.Equal(new[] { new Vector3i(1, 2, 3) }, chunk.Spawners);
-		chunk[1, 2, 3] = new Block(BlockTypes.Rock);
-		Assert.Empty(chunk.Spawners);
+		chunk[1, 2, 3] = new Block(BlockTypes.None);
+		Assert.Equal(new[] { new Vector3i(1, 2, 3) }, chunk.Spawners);
 		Assert.Equal(BlockTypes.None, chunk[0, 0, 0].type);
 	}
 

@@ -65,6 +65,7 @@ public class WorldJobTests : IDisposable
 		mobs.mobs = new GameObject[] { Prefab("Mob") };
 		mobs.terrain = terrain;
 		terrain.world[5, 200, 5] = new Block(BlockTypes.MonsterSpawner, 0);
+		terrain.world[5, 199, 5] = new Block(BlockTypes.Rock);
 		terrain.world[2, 200, 2] = new Block(BlockTypes.Door, 2);
 		player.position = new Vector3(0.5f, 201, 0.5f);
 		Assert.True(Scene.StepUntil(() => GameObject.Find("Chunk (0, 192, 0)") != null));
@@ -78,6 +79,12 @@ public class WorldJobTests : IDisposable
 		Transform mob = GameObject.Find("Mob(Clone)").transform;
 		Assert.Equal(mobs.transform, mob.parent);
 		Assert.Equal(new Vector3(5.5f, 201, 5.5f), mob.position);
+
+		// A dug spawner loses its dot and spawns no more.
+		terrain.world[5, 200, 5] = new Block(BlockTypes.None);
+		Assert.True(Scene.StepUntil(() => GameObject.Find("Red dot(Clone)") == null));
+		EngineHost.Run(1.1f);
+		Assert.Equal(1, mobs.transform.childCount);
 	}
 
 	[Fact]

@@ -7,7 +7,8 @@ namespace Blocksters.Terrain.chunk
 	/// <summary>
 	/// A cube of 16^3 blocks. Create: new Chunk(origin), origin in world block coordinates, a
 	/// multiple of Size; it starts all None. Fill: chunk[x, y, z] = block, local coordinates
-	/// 0..Size-1, e.g. from IChunkGenerator.get at Origin + (x, y, z); Spawners follows the writes.
+	/// 0..Size-1, e.g. from IChunkGenerator.get at Origin + (x, y, z); Spawners keeps where
+	/// spawners were written.
 	/// </summary>
 	public class Chunk
 	{
@@ -18,8 +19,9 @@ namespace Blocksters.Terrain.chunk
 		readonly Block[] blocks = new Block[Size * Size * Size];
 
 		/// <summary>
-		/// Local positions of the spawner blocks. Replaced, never changed, when a write changes it,
-		/// so an enumeration in progress stays valid.
+		/// Local positions where a spawner block was written; a position stays when its spawner is
+		/// replaced. Replaced, never changed, when a write adds to it, so an enumeration in progress
+		/// stays valid.
 		/// </summary>
 		public HashSet<Vector3i> Spawners { get; private set; }
 
@@ -37,12 +39,8 @@ namespace Blocksters.Terrain.chunk
 				blocks[(x << LogSize | y) << LogSize | z] = value;
 				var pos = new Vector3i(x, y, z);
 				bool spawner = value.type == BlockTypes.MonsterSpawner || value.type == BlockTypes.AnimalSpawner;
-				if (spawner != Spawners.Contains(pos))
-				{
-					var s = new HashSet<Vector3i>(Spawners);
-					if (spawner) s.Add(pos); else s.Remove(pos);
-					Spawners = s;
-				}
+				if (spawner && !Spawners.Contains(pos))
+					Spawners = new HashSet<Vector3i>(Spawners) { pos };
 			}
 		}
 	}
