@@ -85,7 +85,6 @@ public class WorldManagerTests : IDisposable
 		var shown = (ChunkLoader[])UnityEngine.Object.FindObjectsOfType(typeof(ChunkLoader));
 		Assert.NotEmpty(shown);
 		Assert.All(shown, c => Assert.True(c.chunk.Origin.X >= 960));
-		terrain.world.Stop();
 	}
 
 	static Transform Row(UIWorldStorage list, string name)
