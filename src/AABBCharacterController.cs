@@ -40,16 +40,18 @@ public class AABBCharacterController : MonoBehaviour {
 		int steps = Mathf.Max(1, Mathf.CeilToInt(motion.magnitude / 0.25f));
 		Vector3 step = motion / steps;
 		Vector3 pos = transform.position;
+		float depth = Depth(world, pos);
 		for (int s = 0; s < steps; s++) {
 			for (int k = 0; k < 3; k++) {
 				int a = k == 0 ? 1 : k == 1 ? 0 : 2;
 				if (step[a] == 0)
 					continue;
-				float depth = Depth(world, pos);
 				Vector3 next = pos;
 				next[a] += step[a];
-				if (Depth(world, next) <= depth) {
+				float nextDepth = Depth(world, next);
+				if (nextDepth <= depth) {
 					pos = next;
+					depth = nextDepth;
 					continue;
 				}
 				// Bisect for the contact point, keeping the side no deeper than the start.
@@ -61,6 +63,7 @@ public class AABBCharacterController : MonoBehaviour {
 					if (Depth(world, next) > depth) hi = mid; else lo = mid;
 				}
 				pos[a] += step[a] * lo;
+				depth = Depth(world, pos);
 				flags |= a != 1 ? CollisionFlags.CollidedSides : step.y < 0 ? CollisionFlags.CollidedBelow : CollisionFlags.CollidedAbove;
 				step[a] = 0;
 			}
