@@ -83,16 +83,21 @@ public class AABBCharacterController : MonoBehaviour {
 			for (int y = Mathf.FloorToInt(min.y); y < max.y; y++)
 				for (int z = Mathf.FloorToInt(min.z); z < max.z; z++)
 					if (world[x, y, z].IsSolid)
-						depth = Mathf.Max(depth, Overlap(c, x, y, z));
+						depth = Add(depth, Overlap(c, x, y, z));
 		return depth;
 	}
 
 	/// <summary>
 	/// How deep the shape centred at c lies in the unit cell (x, y, z), above 0 when they overlap;
-	/// for the box, the shortest push that separates them.
+	/// for the box, the volume they share.
 	/// </summary>
 	protected virtual float Overlap(Vector3 c, int x, int y, int z) {
-		Vector3 d = c - new Vector3(x + 0.5f, y + 0.5f, z + 0.5f);
-		return Mathf.Min(extents.x + 0.5f - Mathf.Abs(d.x), Mathf.Min(extents.y + 0.5f - Mathf.Abs(d.y), extents.z + 0.5f - Mathf.Abs(d.z)));
+		Vector3 min = Vector3.Max(c - extents, new Vector3(x, y, z)), max = Vector3.Min(c + extents, new Vector3(x + 1, y + 1, z + 1));
+		return (max.x - min.x) * (max.y - min.y) * (max.z - min.z);
+	}
+
+	/// <summary>The depth in the cells so far and one more cell's overlap taken together: the box's volumes add up.</summary>
+	protected virtual float Add(float depth, float overlap) {
+		return depth + overlap;
 	}
 }

@@ -16,4 +16,9 @@ public class EllipseCharacterController : AABBCharacterController {
 		float dz = (c.z - Mathf.Clamp(c.z, z, z + 1)) / extents.z;
 		return 1 - (dx * dx + dy * dy + dz * dz);
 	}
+
+	/// <summary>An overlap tells how near the centre its cell comes, so the nearest cell counts.</summary>
+	protected override float Add(float depth, float overlap) {
+		return Mathf.Max(depth, overlap);
+	}
 }

@@ -43,6 +43,11 @@ public class TerrainLoader : MonoBehaviour
 	/// Maps a chunk origin to its displayed loader; a chunk with no visible blocks has no entry.
 	/// </summary>
 	private Dictionary<Vector3i, ChunkLoader> chunkMap = new Dictionary<Vector3i, ChunkLoader>(new Vector3iEqualityComparer());
+	/// <summary>
+	/// Maps a chunk origin to the mesh of its newest load job (locked); an older job that the
+	/// queues serve later shows nothing.
+	/// </summary>
+	private Dictionary<Vector3i, MeshParams> newestMesh = new Dictionary<Vector3i, MeshParams>(new Vector3iEqualityComparer());
 	
 	private IChunkRenderer ChunkRenderer = new ChunkRendererRLE3();
 	
@@ -102,9 +107,14 @@ public class TerrainLoader : MonoBehaviour
 		// The mesh is built here, off the main thread, so only the Unity object updates run inside
 		// the job.
 		MeshParams chunkMesh = ChunkRenderer.Render(chunk);
+		lock (newestMesh)
+			newestMesh[comingOrigin] = chunkMesh;
 		
 		// create and load the chunk game object in the main unity thread
 		var job = new FGWorker.Job(delegate() {
+			lock (newestMesh)
+				if (newestMesh[comingOrigin] != chunkMesh)
+					return;
 			ChunkLoader chunkLoader = null;
 			chunkMap.TryGetValue(comingOrigin, out chunkLoader);
 			

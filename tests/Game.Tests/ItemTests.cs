@@ -93,7 +93,6 @@ public class ItemTests : IDisposable
 	{
 		GameObject selector = World(new Vector3(0.5f, 60.5f, 2.5f));
 		terrain.world[0, 60, 2] = new Block(BlockTypes.Dirt);
-		stats._colliderSize = 3;
 		Digger digger = selector.AddComponent<Digger>();
 		digger.terrain = terrain;
 		digger.playerCamera = eyes;
@@ -107,6 +106,11 @@ public class ItemTests : IDisposable
 		Input.SetMouseButton(0, false);
 		Assert.Equal(BlockTypes.None.id, terrain.world[0, 60, 2].type.id);
 		Assert.Equal(1, player.GetComponent<Experience>().curExp);
+		// The loot, at the dug block's corner, lies on the floor until the player touches it.
+		EngineHost.Run(1);
+		Transform loot = ((BlockLoot[])UnityEngine.Object.FindObjectsOfType(typeof(BlockLoot)))[0].transform;
+		Assert.Equal(60, loot.position.y, 2);
+		player.transform.position = new Vector3(0.5f, 60, 1.5f);
 		EngineHost.Run(1);
 		Assert.Equal(1, inv.Count("Dirt", 0));
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(BlockLoot)));

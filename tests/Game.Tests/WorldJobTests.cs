@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Blocksters.MathLib;
 using Blocksters.Terrain;
 using Blocksters.Terrain.chunk;
@@ -64,12 +65,20 @@ public class WorldJobTests : IDisposable
 		MOBManagement mobs = GameObject.FindWithTag("MOBManager").AddComponent<MOBManagement>();
 		mobs.mobs = new GameObject[] { Prefab("Mob") };
 		mobs.terrain = terrain;
+		// The player arrives (the world re-centred as on leaving the loader's trigger); the blocks
+		// are written once the empty chunk queued its display job, while that job still waits.
+		var queued = new ManualResetEventSlim();
+		terrain.world.ChunkLoadedEvent += (c, priority) => { if (c.Origin == new Vector3i(0, 192, 0)) queued.Set(); };
+		player.position = new Vector3(0.5f, 201, 0.5f);
+		terrain.world.FollowPlayer(new Vector3i(0, 201, 0));
+		Assert.True(queued.Wait(10000));
 		terrain.world[5, 200, 5] = new Block(BlockTypes.MonsterSpawner, 0);
 		terrain.world[5, 199, 5] = new Block(BlockTypes.Rock);
 		terrain.world[2, 200, 2] = new Block(BlockTypes.Door, 2);
-		player.position = new Vector3(0.5f, 201, 0.5f);
-		Assert.True(Scene.StepUntil(() => GameObject.Find("Chunk (0, 192, 0)") != null));
-		Assert.True(Scene.StepUntil(() => GameObject.Find("Door(Clone)") != null && GameObject.Find("Mob(Clone)") != null));
+		Scene.Settle(terrain);
+		Assert.NotNull(GameObject.Find("Chunk (0, 192, 0)"));
+		Assert.NotNull(GameObject.Find("Door(Clone)"));
+		Assert.NotNull(GameObject.Find("Mob(Clone)"));
 		Transform chunk = GameObject.Find("Chunk (0, 192, 0)").transform;
 		Transform door = GameObject.Find("Door(Clone)").transform, dot = GameObject.Find("Red dot(Clone)").transform;
 		Assert.Equal(chunk, door.parent);
