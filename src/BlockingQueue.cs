@@ -21,7 +21,7 @@ class BlockingQueue<T>: IQueue<T> {
     /// </summary>
     public T Dequeue() {
         lock (_queue) {
-            if (_queue.Count == 0)
+            while (_queue.Count == 0)
                 Monitor.Wait(_queue);
             return _queue.Dequeue();
         }

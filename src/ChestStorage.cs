@@ -13,7 +13,8 @@ public class ChestStorage : ItemStorage
 
     /// <summary>
     /// Fills the slots from the world's saved content for this position. Slots past the saved
-    /// entries are set to null, so nothing from a previously shown chest remains. Content longer
+    /// entries, and entries naming no item (the empty padding of cleared slots), are set to null,
+    /// so nothing from a previously shown chest remains. Content longer
     /// than size would index past the slot array.
     /// </summary>
     public void LoadChest(Vector3i position)
@@ -34,7 +35,7 @@ public class ChestStorage : ItemStorage
             InvGameItem newInvItem = new InvGameItem(InvDatabase.FindItemID(item), item);
             newInvItem.count = lootItem.count;
             newInvItem.data = lootItem.data;
-            this[i++] = newInvItem;
+            this[i++] = item != null ? newInvItem : null;
         }
         while (i < size)
         {

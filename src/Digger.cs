@@ -323,7 +323,7 @@ public class Digger : MonoBehaviour
 		{
 			// Keep the existing touch while it still has a pressed object, so a second finger does
 			// not steal the dig.
-			if(touch==null || touch.pressed!=null)touch=UICamera.currentTouch;
+			if(touch==null || touch.pressed==null)touch=UICamera.currentTouch;
 		}else
 		{
 			if(touch==UICamera.currentTouch || touch==null || touch.pressed==null)

@@ -33,7 +33,8 @@ public class FloatPreference : MonoBehaviour {
 			translatedLabel = sliderlabel;
 		}
         float v = Get();
-        label.text = string.Format(translatedLabel, v);
+        if (label != null)
+            label.text = string.Format(translatedLabel, v);
     }
 	
 	void Start () {

@@ -162,7 +162,7 @@ public class HandBlock : MonoBehaviour {
 		int texture=top.Material;
 		
 		var mesh=GetComponent<MeshRenderer>();
-		mesh.materials[0]=materials[texture];
+		mesh.sharedMaterials[0]=materials[texture];
 		
 		mesh.material=materials[texture];
 	}

@@ -168,10 +168,10 @@ public class Health : MonoBehaviour {
 		// Only an NPC destroyed at zero health or below reports the kill and drops loot; other
 		// removals do neither.
 		if (curHealth <= 0) {
-			// FindWithTag returns null when no object is tagged Quests, which would make the
-			// broadcast call fail.
+			// FindWithTag returns null when no object is tagged Quests; then no quest is told.
 			var questsObj = GameObject.FindWithTag("Quests");
-			questsObj.BroadcastMessage("GetKilled", NameLabel.text);	//we need to look if player in same time has tis kind of quest
+			if (questsObj != null)
+				questsObj.BroadcastMessage("GetKilled", NameLabel.text);	//we need to look if player in same time has tis kind of quest
 			DropLoot();											//and this kind of loot ;)
         }
 	}

@@ -28,7 +28,8 @@ public class IntPreference : MonoBehaviour {
             translatedLabel = sliderlabel;
         }
         int curValue = Get();
-        label.text = string.Format(translatedLabel, curValue);
+        if (label != null)
+            label.text = string.Format(translatedLabel, curValue);
     }
 
     public void Start() {
@@ -36,7 +37,7 @@ public class IntPreference : MonoBehaviour {
         eventReceiver.SendMessage(functionName, storedValue, SendMessageOptions.DontRequireReceiver);
 
         OnCultureChange();
-        slider.numberOfSteps = (max - min + 1) / step;
+        slider.numberOfSteps = (max - min) / step + 1;
         slider.eventReceiver = gameObject;
         slider.functionName = "OnSliderChange";
 

@@ -135,7 +135,7 @@ public class InventoryCollector : MonoBehaviour
         for (int i = 0; i < storage.size; i++)
         {
             InvGameItem item = storage[i];
-            if (item != null && item.baseItem.name == name  )
+            if (item != null && item.baseItem != null && item.baseItem.name == name  )
             {
                 if (item.data == data || data==-1)
                 {
@@ -188,7 +188,7 @@ public class InventoryCollector : MonoBehaviour
     {
         foreach (InvGameItem item in storage)
         {
-            if (item != null && item.baseItem.name == name)
+            if (item != null && item.baseItem != null && item.baseItem.name == name)
             {
                 if (item.data == data)
                 {

@@ -61,7 +61,8 @@ public class ItemMotor : MonoBehaviour
 		Vector3 newPos = tr.position;
 		
 		// calculate actual velocity here based on controller's final position
-		velocity = (newPos - oldPos) / Time.deltaTime;
+		if (Time.deltaTime > 0)
+			velocity = (newPos - oldPos) / Time.deltaTime;
 		
 		if (inWater) {
 			// dampen velocity

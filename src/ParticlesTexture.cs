@@ -191,6 +191,8 @@ public class ParticlesTexture : MonoBehaviour
 		selected = type.name;
 		
 		var mf = this.GetComponent<MeshFilter>();
+		// The previous selection's mesh is owned by this object too.
+		Destroy(mf.sharedMesh);
 		mf.mesh = makeCube(block.type, block.data);
 
 		//set material
@@ -198,9 +200,9 @@ public class ParticlesTexture : MonoBehaviour
 		int id = topSurface.Material;
 		
 		var mr = this.GetComponent<MeshRenderer>();
-		// Reading materials returns a copy of the array, so this assignment does not reach the
+		// Reading sharedMaterials returns a copy of the array, so this assignment does not reach the
 		// renderer; the next line is what applies the material.
-		mr.materials[0] = materials[id];
+		mr.sharedMaterials[0] = materials[id];
 		// The material id must be a valid index into materials, which is empty by default.
 		mr.material = materials[id];
 		

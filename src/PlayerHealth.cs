@@ -50,6 +50,8 @@ public class PlayerHealth : MonoBehaviour {
     private bool underwater;
     private bool underlava;
     private bool underswamp;
+    private bool breathOverDamageRunning;
+    private bool lavaDamageRunning;
     public float maxFall = 0;
     public AudioClip[] damageSounds;
     public AudioClip[] dieSounds;
@@ -247,14 +249,16 @@ public class PlayerHealth : MonoBehaviour {
                 // Breath drops by 1 per second submerged and is not clamped at zero; it grows more
                 // negative while under.
                 curBreath--;
-                if(curBreath <= 0)
+                if(curBreath <= 0 && !breathOverDamageRunning)
                 {
-                    // Started again every second once breath reaches zero; StopCoroutine by name
-                    // stops them all once the player surfaces.
+                    // Started once when breath reaches zero; StopCoroutine by name stops it once
+                    // the player surfaces.
+                    breathOverDamageRunning = true;
                     StartCoroutine("BreathOverDamage");                    
                 }
             } else {
                 StopCoroutine("BreathOverDamage");
+                breathOverDamageRunning = false;
                 bubblesEffect.SetActiveRecursively(false);
                 // Breath refills at 3 per second out of liquid, capped at maxBreath.
                 curBreath += 3;
@@ -267,14 +271,19 @@ public class PlayerHealth : MonoBehaviour {
             if(underlava)
             {
                 underLavaEffect.SetActiveRecursively(true);
-                // Like breath damage, a new LavaDamage coroutine starts each second in lava; all
-                // stop by name on leaving.
-                StartCoroutine("LavaDamage");
+                // Like breath damage, one LavaDamage coroutine runs while in lava; it stops by
+                // name on leaving.
+                if (!lavaDamageRunning)
+                {
+                    lavaDamageRunning = true;
+                    StartCoroutine("LavaDamage");
+                }
             }
             else
             {
                 underLavaEffect.SetActiveRecursively(false);
                 StopCoroutine("LavaDamage");
+                lavaDamageRunning = false;
             }
 
             if (curBreath < maxBreath && !breathBarObj.active) {

@@ -13,7 +13,7 @@ public class PlayerItemStorage : ItemStorage
     /// </summary>
     protected override void Load()
     {
-        string saveName = storageName??gameObject.name;
+        string saveName = string.IsNullOrEmpty(storageName) ? gameObject.name : storageName;
         if (TerrainLoader.Exploring)
         {
             saveName = saveName +"_explore";
@@ -67,7 +67,7 @@ public class PlayerItemStorage : ItemStorage
     /// </summary>
     void ItemEquipChange(InvBaseItem.Slot slot, InvGameItem equippedItem)
     {
-        string saveName = storageName ?? gameObject.name;
+        string saveName = string.IsNullOrEmpty(storageName) ? gameObject.name : storageName;
         if (TerrainLoader.Exploring)
         {
             saveName = saveName + "_explore";
@@ -85,7 +85,7 @@ public class PlayerItemStorage : ItemStorage
 
     protected override void ItemChangeSave(int key, InvGameItem item)
     {
-        string saveName = storageName??gameObject.name;
+        string saveName = string.IsNullOrEmpty(storageName) ? gameObject.name : storageName;
         if (TerrainLoader.Exploring)
         {
             saveName = saveName + "_explore";

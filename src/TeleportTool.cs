@@ -81,6 +81,8 @@ public class TeleportTool : MonoBehaviour {
 	private IEnumerator UseTeleport (Bed bed)
 	{
 		StartEffect();
+		// A later cast replaces effect, so this one removes only its own.
+		GameObject castEffect = effect;
 
 		PlayerHealth health = player.GetComponent<PlayerHealth>();
 		// Cleared here and restored only by the "Hittable" message at the end of the sequence.
@@ -109,7 +111,7 @@ public class TeleportTool : MonoBehaviour {
 		player.SendMessage("Hittable");
 
 		yield return new WaitForSeconds(2f);
-		Destroy(effect);
+		Destroy(castEffect);
 	}
 
 	private IEnumerator Warning ()

@@ -49,7 +49,7 @@ public class TerrainAwareSpawner : MonoBehaviour
             }
         }
 
-        return new Vector3i(x, y, z);
+        return new Vector3i(x, y - 1, z);
     }
 
     public PlayerStateSave state;

@@ -129,7 +129,7 @@ public class TerrainLoader : MonoBehaviour
 				chunksGO.Push(chunkLoader);
 				chunkMap.Remove(comingOrigin);
 			}
-			else {
+			else if (chunkMesh != null) {
 				// An origin already displayed keeps its loader and is only loaded again with the
 				// new mesh.
 				if (chunkLoader != null) {

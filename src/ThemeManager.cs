@@ -28,6 +28,7 @@ public class ThemeManager : MonoBehaviour {
             WWW loader = new WWW("file://" + fullpath);
             yield return loader;
             loader.LoadImageIntoTexture(texture);
+            loader.Dispose();
         }
         else if (Application.platform == RuntimePlatform.Android)
         {
@@ -36,6 +37,7 @@ public class ThemeManager : MonoBehaviour {
                 WWW loader = new WWW("file://" + androidPath);
                 yield return loader;
                 loader.LoadImageIntoTexture(texture);
+                loader.Dispose();
             }
         }
     }

@@ -50,7 +50,10 @@ public class TouchLook : InputLook
 			if (touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary) {
                 update = true;
                 deltaTime = Time.deltaTime;
-                Vector2 oldTouchPos = touchPos[touch.fingerId];
+                // A finger already down when the look was enabled starts from where it is now.
+                Vector2 oldTouchPos;
+                if (!touchPos.TryGetValue(touch.fingerId, out oldTouchPos))
+                    oldTouchPos = touch.position;
                 // The stored position moves forward so the next frame measures only new motion.
                 touchPos[touch.fingerId] = touch.position;
                 return (touch.position - oldTouchPos) * standardDpi;

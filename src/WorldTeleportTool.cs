@@ -78,6 +78,8 @@ public class WorldTeleportTool : MonoBehaviour {
 	private IEnumerator UseTeleport (string world)
 	{
 		StartEffect();
+		// A later cast replaces effect, so this one removes only its own.
+		GameObject castEffect = effect;
 
 		PlayerHealth health = player.GetComponent<PlayerHealth>();
 		health.hittable = false;
@@ -107,7 +109,7 @@ public class WorldTeleportTool : MonoBehaviour {
 		player.SendMessage("Hittable");
 
 		yield return new WaitForSeconds(2f);
-		Destroy(effect);
+		Destroy(castEffect);
 	}
 
 	private IEnumerator Warning ()

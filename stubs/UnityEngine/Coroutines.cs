@@ -105,8 +105,8 @@ namespace UnityEngine
 		internal static void Reset() { running = new List<Coroutine>(); }
 	}
 
-	// Reads a local file ("file://" path) at once; other URLs give no bytes.
-	public sealed class WWW
+	// Reads a local file ("file://" path) at once; other URLs give no bytes. Dispose has nothing to release.
+	public sealed class WWW : IDisposable
 	{
 		public readonly byte[] bytes = new byte[0];
 
@@ -119,5 +119,7 @@ namespace UnityEngine
 		}
 
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
+
+		public void Dispose() { }
 	}
 }

@@ -9,6 +9,7 @@ namespace UnityEngine
 
 		// Reading the array gives a copy, as in Unity: assigning an element of it changes nothing.
 		public Material[] materials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); } }
+		public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } }
 		public Material sharedMaterial {
 			get { return mats.Length > 0 ? mats[0] : null; }
 			set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; }
