@@ -91,8 +91,8 @@ public class PlayerItemStorage : ItemStorage
             saveName = saveName + "_explore";
         }
         // All four keys are written on every change. A cleared slot gets an empty name and a count
-        // of 0.
-        PlayerPrefs.SetString(saveName + "_name_" + key, item == null ? string.Empty : item.baseItem.name);
+        // of 0; an item without a baseItem gets an empty name too.
+        PlayerPrefs.SetString(saveName + "_name_" + key, item == null || item.baseItem == null ? string.Empty : item.baseItem.name);
         PlayerPrefs.SetInt(saveName + "_count_" + key, item == null ? 0 : item.count);
         PlayerPrefs.SetInt(saveName + "_data_" + key, item == null ? 0 : item.data);
         var equipped = item != null  && equipment != null && equipment.HasEquipped(item);

@@ -98,7 +98,8 @@ public class CreatureTests : IDisposable
 		lootItem.countLabel = loot.AddComponent<UILabel>();
 		EngineHost.MakePrefab(loot);
 		BehaviourController ai = Ai(new Vector3(0.5f, 60, 0.5f), BehaviourController.LibraryType.Terrestrial, "Wander");
-		ai.GetComponent<Health>().loot = new[] { new Health.LootDrop { prefab = loot, count = 1 } };
+		Health.LootDrop[] drops = { new Health.LootDrop { prefab = loot, count = 1 } };
+		ai.GetComponent<Health>().loot = drops;
 		EngineHost.Run(0.2f);
 		ai.GetComponent<Health>().AddjustCurrentHealth(-100);
 		EngineHost.Run(0.3f);
@@ -106,6 +107,14 @@ public class CreatureTests : IDisposable
 		Assert.Equal(10, experience.curExp);
 		Assert.Equal(new[] { "Wolf" }, log.kills);
 		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(Loot)));
+
+		UnityEngine.Object.Destroy(quests);	// with no Quests object, as while the scene unloads, loot still drops
+		Health wolf = Ai(new Vector3(0.5f, 60, 2.5f), BehaviourController.LibraryType.Terrestrial, "Wander").GetComponent<Health>();
+		wolf.loot = drops;
+		EngineHost.Run(0.2f);
+		wolf.AddjustCurrentHealth(-100);
+		EngineHost.Run(0.3f);
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(Loot)).Length);
 	}
 
 	[Fact]

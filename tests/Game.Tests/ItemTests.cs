@@ -170,6 +170,21 @@ public class ItemTests : IDisposable
 			new object[] { storage[0].baseItem.name, storage[0].count, storage[1].baseItem.name, storage[1].count, storage[1].data });
 		Assert.Same(storage[1], equipped.GetItem(InvBaseItem.Slot.Weapon));
 		Assert.Null(storage[2]);
+
+		// Storages whose name is left blank keep their slots under their objects' names.
+		PlayerItemStorage[] blank = new PlayerItemStorage[3];
+		string[] names = { "Bag", "Box", "Bag" };
+		for (int i = 0; i < 3; i++) {
+			blank[i] = new GameObject(names[i]).AddComponent<PlayerItemStorage>();
+			blank[i].storageName = "";
+			blank[i].size = 8;
+			EngineHost.Step(0.05f);
+			if (i == 1) {
+				blank[0][0] = storage[0];
+				blank[1][0] = null;
+			}
+		}
+		Assert.Equal("Rock", blank[2][0].baseItem.name);
 	}
 
 	[Fact]
@@ -193,6 +208,10 @@ public class ItemTests : IDisposable
 		Assert.Equal(8, inv.EmptyCount());
 		Assert.True(inv.Collect("Rock", 0, 1) && inv.Collect("Apple", 0, 1));
 		Assert.Equal("Apple", inv.storage[1].baseItem.name);	// the used-up stack's slot takes a new item
+		inv.storage[2] = new InvGameItem(-1);	// an item of no database is passed over
+		Assert.True(inv.Collect("Dirt", 0, 2));
+		inv.Remove("Dirt", -1, 2);
+		Assert.Equal(0, inv.Count("Dirt", -1));
 	}
 
 	[Fact]
@@ -251,6 +270,8 @@ public class ItemTests : IDisposable
 		LootItem saved = terrain.world.GetChestContent(at)[0];
 		Assert.Equal(new object[] { "Dirt", 2 }, new object[] { saved.name, saved.count });
 		Assert.Equal("Rock", inv.storage[0].baseItem.name);
+		box.SendMessage("OnClick");	// reopened: the entries saved for its empty slots load as empty slots
+		Assert.Null(chest[1]);
 	}
 
 	[Fact]

@@ -266,6 +266,8 @@ public class MovementTests : IDisposable
 		loot.transform.position = Dry + Vector3.up * 3;
 		EngineHost.Run(3);
 		Assert.True(loot.grounded);
+		EngineHost.Step(0);	// a paused frame: no time passes
+		EngineHost.Run(1);
 		Assert.Equal(60.2f, loot.transform.position.y, 2);
 	}
 }

@@ -116,6 +116,9 @@ public class PlayerStatsTests : IDisposable
 		Assert.True(health.breathBarObj.active);
 		EngineHost.Run(1, 0.1f);	// out of breath: 40 a second
 		Assert.Equal(30, health.curHealth, 3);
+		health.curHealth = 100;
+		EngineHost.Run(2, 0.1f);	// still 40 a second, however long under
+		Assert.Equal(20, health.curHealth, 3);
 
 		health.curHealth = 100;
 		health.transform.position = new Vector3(-2.5f, 60, -2.5f);
@@ -123,6 +126,8 @@ public class PlayerStatsTests : IDisposable
 		Assert.True(health.underLavaEffect.active);
 		Assert.False(health.bubblesEffect.active);
 		Assert.Equal(70, health.curHealth, 3);
+		EngineHost.Run(2, 0.1f);	// still 30 a second
+		Assert.Equal(10, health.curHealth, 3);
 
 		health.transform.position = new Vector3(0.5f, 60, 0.5f);
 		health.mana.curMana = 5;

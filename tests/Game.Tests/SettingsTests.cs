@@ -30,6 +30,7 @@ public class SettingsTests : IDisposable
 		fov.max = 100;
 		FloatPreference fog = Scene.Preference<FloatPreference>(settings, "Fog", "SetFog", "Fog {0}");
 		fog.max = 0.1f;
+		fog.label = null;	// without a label it still loads, sends and saves
 		ChoicePreference resolution = go.AddComponent<ChoicePreference>();
 		resolution.list = go.AddComponent<UIPopupList>();
 		resolution.eventReceiver = settings.gameObject;

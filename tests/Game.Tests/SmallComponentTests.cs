@@ -207,5 +207,23 @@ public class SmallComponentTests : IDisposable
 			Assert.Equal(0, queue.count());
 		}
 		Assert.Throws<InvalidOperationException>(() => new LocklessQueue<int>(4).Dequeue());
+
+		// A reader woken for an item that another reader took first waits for the next one.
+		object gate = blocking.GetType().GetField("_queue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(blocking);
+		int taken = -1;
+		System.Threading.Thread reader = new System.Threading.Thread(() => {
+			try { taken = blocking.Dequeue(); } catch (InvalidOperationException) { taken = -2; }
+		});
+		reader.Start();
+		while (reader.ThreadState != System.Threading.ThreadState.WaitSleepJoin)
+			System.Threading.Thread.Yield();
+		lock (gate) {
+			blocking.Enqueue(1);
+			Assert.Equal(1, blocking.Dequeue());
+		}
+		System.Threading.Thread.Sleep(100);
+		blocking.Enqueue(2);
+		Assert.True(reader.Join(1000));
+		Assert.Equal(2, taken);
 	}
 }
