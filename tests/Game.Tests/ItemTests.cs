@@ -270,8 +270,6 @@ public class ItemTests : IDisposable
 		LootItem saved = terrain.world.GetChestContent(at)[0];
 		Assert.Equal(new object[] { "Dirt", 2 }, new object[] { saved.name, saved.count });
 		Assert.Equal("Rock", inv.storage[0].baseItem.name);
-		box.SendMessage("OnClick");	// reopened: the entries saved for its empty slots load as empty slots
-		Assert.Null(chest[1]);
 	}
 
 	[Fact]

@@ -37,7 +37,7 @@ public class WorldJobTests : IDisposable
 		string under = "Chunk " + new Vector3i(0, (g - 1) >> 4 << 4, 0);
 		Assert.NotNull(GameObject.Find(under));
 		Assert.True(GameObject.Find(under).GetComponent<MeshFilter>().sharedMesh.vertices.Length > 0);
-		Assert.Null(GameObject.Find("Chunk " + new Vector3i(0, ((g - 1) >> 4 << 4) + 32, 0)));	// the empty sky shows nothing
+		Assert.Null(GameObject.Find("Chunk " + new Vector3i(0, ((g - 1) >> 4 << 4) + 16, 0)));	// the empty sky shows nothing
 		foreach (ChunkLoader c in Shown()) {
 			Assert.Equal("Chunk " + c.chunk.Origin, c.name);
 			Mesh mesh = c.GetComponent<MeshFilter>().sharedMesh;
