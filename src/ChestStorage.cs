@@ -14,8 +14,8 @@ public class ChestStorage : ItemStorage
     /// <summary>
     /// Fills the slots from the world's saved content for this position. Slots past the saved
     /// entries, and entries naming no item (the empty padding of cleared slots), are set to null,
-    /// so nothing from a previously shown chest remains. Content longer
-    /// than size would index past the slot array.
+    /// so nothing from a previously shown chest remains. Content longer than size would index past
+    /// the slot array.
     /// </summary>
     public void LoadChest(Vector3i position)
     {
