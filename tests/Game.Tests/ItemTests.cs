@@ -172,19 +172,18 @@ public class ItemTests : IDisposable
 		Assert.Null(storage[2]);
 
 		// Storages whose name is left blank keep their slots under their objects' names.
-		PlayerItemStorage[] blank = new PlayerItemStorage[3];
-		string[] names = { "Bag", "Box", "Bag" };
-		for (int i = 0; i < 3; i++) {
-			blank[i] = new GameObject(names[i]).AddComponent<PlayerItemStorage>();
-			blank[i].storageName = "";
-			blank[i].size = 8;
-			EngineHost.Step(0.05f);
-			if (i == 1) {
-				blank[0][0] = storage[0];
-				blank[1][0] = null;
-			}
-		}
-		Assert.Equal("Rock", blank[2][0].baseItem.name);
+		PlayerItemStorage bag = new GameObject("Bag").AddComponent<PlayerItemStorage>();
+		PlayerItemStorage box = new GameObject("Box").AddComponent<PlayerItemStorage>();
+		bag.storageName = box.storageName = "";
+		bag.size = box.size = 8;
+		EngineHost.Step(0.05f);
+		bag[0] = storage[0];
+		box[0] = null;
+		PlayerItemStorage bagAgain = new GameObject("Bag").AddComponent<PlayerItemStorage>();
+		bagAgain.storageName = "";
+		bagAgain.size = 8;
+		EngineHost.Step(0.05f);
+		Assert.Equal("Rock", bagAgain[0].baseItem.name);
 	}
 
 	[Fact]
