@@ -25,7 +25,7 @@ public class ConfigureLog4net : MonoBehaviour {
         	LogManager.Configure(new UnityAppender());
         } else {
 	        LogManager.Configure(new UnityAppender());
-			Level none = new Level((int) 10000, "CUSTOM", "CUSTOM");
+			Level none = new Level(10000, "CUSTOM", "CUSTOM");
 	        Debug.Log("Initialized Logging system " + none.DisplayName);			
 		}
     }

@@ -58,7 +58,7 @@ public class Experience : MonoBehaviour {
 			}
 			LvlUp();									//nível up
 			// Five percent growth with flooring: 100 becomes 105, then 110 (110.25 floored).
-			maxExp = Mathf.FloorToInt((float)maxExp * 1.050f);		//next needed amount of experience
+			maxExp = Mathf.FloorToInt(maxExp * 1.050f);		//next needed amount of experience
 			curExp = 0;									//new expa 0
 			skillPoints = skillPoints + 1;				//new skation points
 		} 
@@ -70,7 +70,7 @@ public class Experience : MonoBehaviour {
 				levelUpSoundSource.audio.Play();
 			}
 			LvlUp();									//level up
-			maxExp = Mathf.FloorToInt((float)maxExp * 1.10f);			//next needed amount of experience
+			maxExp = Mathf.FloorToInt(maxExp * 1.10f);			//next needed amount of experience
 			curExp = 0;									//zero experience bar
 			skillPoints = skillPoints + 2;				//next skillpoints
 		}
@@ -80,7 +80,7 @@ public class Experience : MonoBehaviour {
 				levelUpSoundSource.audio.Play();
 			}
 			LvlUp();									//nível up
-			maxExp = Mathf.FloorToInt((float)maxExp * 1.15f);				//next needed amount of experience
+			maxExp = Mathf.FloorToInt(maxExp * 1.15f);				//next needed amount of experience
 			curExp = 0;									//zero experience bar
 			skillPoints = skillPoints + 3;				//next skillpoints
 		}
@@ -116,7 +116,7 @@ public class Experience : MonoBehaviour {
 	//player lost 5% of exp when died
 	public void LostExp() {
 		// Truncates toward zero: 39 experience loses 1, anything under 20 loses nothing.
-		int adj = (int)((float)curExp*0.05f);
+		int adj = (int)(curExp*0.05f);
 		AddjustCurrentExperience(-adj);
 	}
 } //end of script

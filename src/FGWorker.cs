@@ -25,12 +25,12 @@ public class FGWorker : MonoBehaviour {
 	/// </summary>
 	void Update () {
 		if (hijobs.count() > 0) {
-			Job currentJob = (Job) hijobs.Dequeue();
+			Job currentJob = hijobs.Dequeue();
 			if (currentJob != null)
 				currentJob();
 		}
 		else if (jobs.count() > 0) {
-			Job currentJob = (Job) jobs.Dequeue();
+			Job currentJob = jobs.Dequeue();
 			if (currentJob != null)
 				currentJob();
 		}

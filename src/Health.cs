@@ -113,7 +113,7 @@ public class Health : MonoBehaviour {
 	}
 	
 	public void UpdateBars() {								//3D bar and lable update
-	    healthBarLength = 400 * (curHealth / (float)maxHealth);			//always full, e.g. 400*(100/100)
+	    healthBarLength = 400 * (curHealth / maxHealth);			//always full, e.g. 400*(100/100)
 		// Bands: at or above 66% good, between 33% and 66% normal, at or below 33% low.
 		if (curHealth >= maxHealth*0.66) {					//rules for color
 			widget.color = goodHealthLvl;

@@ -78,7 +78,7 @@ public class ItemMotor : MonoBehaviour
 			}
 				
 							
-		} else if ((((int)flags & (int)CollisionFlags.CollidedBelow)) != 0) {
+		} else if ((flags & CollisionFlags.CollidedBelow) != 0) {
 			// apply some friction when on ground
 			grounded = true;
 			

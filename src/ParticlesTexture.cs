@@ -96,8 +96,8 @@ public class ParticlesTexture : MonoBehaviour
 		Surface northSurface = type.GetSurface(Side.North, data);
 		// The surface texture value indexes MeshBuilder.textureUv, so it must lie inside that
 		// array's range.
-		rectTop    = MeshBuilder.textureUv[(int)topSurface.Texture];
-		rectBottom = MeshBuilder.textureUv[(int)bottomSurface.Texture];
+		rectTop    = MeshBuilder.textureUv[topSurface.Texture];
+		rectBottom = MeshBuilder.textureUv[bottomSurface.Texture];
 
 		 // The side faces of these two names take fixed atlas entries instead of the block's own
 		 // side surfaces; the hues still come from the side surfaces.
@@ -112,10 +112,10 @@ public class ParticlesTexture : MonoBehaviour
 			rectSouth =  MeshBuilder.textureUv[16];
 			rectNorth =  MeshBuilder.textureUv[16];
 		} else {
-			rectWest =  MeshBuilder.textureUv[(int)westSurface.Texture];
-			rectEast =  MeshBuilder.textureUv[(int)eastSurface.Texture];
-			rectSouth =  MeshBuilder.textureUv[(int)southSurface.Texture];
-			rectNorth =  MeshBuilder.textureUv[(int)northSurface.Texture];
+			rectWest =  MeshBuilder.textureUv[westSurface.Texture];
+			rectEast =  MeshBuilder.textureUv[eastSurface.Texture];
+			rectSouth =  MeshBuilder.textureUv[southSurface.Texture];
+			rectNorth =  MeshBuilder.textureUv[northSurface.Texture];
 		}
 
 		

@@ -200,7 +200,7 @@ public class PlayerHealth : MonoBehaviour {
         {
             // Random.Range with ints excludes the max, so the wait runs from min up to max-1
             // seconds.
-            yield return new WaitForSeconds((float)Random.Range(earthQuakeMinFreaquency, earthQuakeMaxFreaquency));
+            yield return new WaitForSeconds(Random.Range(earthQuakeMinFreaquency, earthQuakeMaxFreaquency));
             cameraEffect.DoEarthQuake(Random.Range(0.01f, 0.1f), Random.Range(0.01f, 0.1f), Random.Range(10, 40));
             yield return new WaitForSeconds(2);
             // While the quake lasts, the warning is shown and grounded players take a hit every 2

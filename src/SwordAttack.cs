@@ -32,7 +32,7 @@ public class SwordAttack : MonoBehaviour
         UICamera.MouseOrTouch touch = UICamera.TryGetTouch(fingerId);
         if (touch == null)
             return true;
-        if ((Object)touch.pressed != (Object)UICamera.fallThrough)
+        if (touch.pressed != UICamera.fallThrough)
             return true;
         return false;
     }
@@ -45,7 +45,7 @@ public class SwordAttack : MonoBehaviour
 
     void OnDisable()
     {
-        if ((UnityEngine.Object)this.handTool != (UnityEngine.Object)null)
+        if (this.handTool != null)
             this.handTool.SendMessage("Disable", SendMessageOptions.DontRequireReceiver);
     }
 

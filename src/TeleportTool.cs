@@ -100,7 +100,7 @@ public class TeleportTool : MonoBehaviour {
 
 		// A live object tagged "Fade" carrying FadeDie is required, or this lookup yields null and
 		// the next line throws.
-		GameObject fade = (GameObject) GameObject.FindWithTag("Fade");
+		GameObject fade = GameObject.FindWithTag("Fade");
 		FadeDie f = fade.GetComponent<FadeDie>();
 		f.FadeBack(0.5f);
 		

@@ -138,7 +138,7 @@ public class TerrainLoader : MonoBehaviour
 				else {
 					//reuse game object from the pool
 					if (chunksGO.Count > 0) {
-						chunkLoader = (ChunkLoader) chunksGO.Pop();
+						chunkLoader = chunksGO.Pop();
 						chunkLoader.name = chunkName;
 					}
 					else {

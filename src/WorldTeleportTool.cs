@@ -98,7 +98,7 @@ public class WorldTeleportTool : MonoBehaviour {
 		player.SendMessage("Respawn");
 
 		// Requires an active object tagged "Fade" with a FadeDie component.
-		GameObject fade = (GameObject) GameObject.FindWithTag("Fade");
+		GameObject fade = GameObject.FindWithTag("Fade");
 		FadeDie f = fade.GetComponent<FadeDie>();
 		f.FadeBack(0.5f);
 		
