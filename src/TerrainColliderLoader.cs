@@ -13,7 +13,7 @@ public class TerrainColliderLoader : MonoBehaviour
     GameObject[, ,] colliders;
 
     [HideInInspector]
-    Queue<GameObject> freecolliders = new Queue<GameObject>(4*6*4);
+    Queue<GameObject> freecolliders = new Queue<GameObject>(MAXX*MAXY*MAXZ);
     [HideInInspector]
     GameObject[, ,] newcolliders;
 
