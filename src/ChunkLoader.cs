@@ -117,7 +117,7 @@ public class ChunkLoader : MonoBehaviour {
 	
 	
 	//model is list of (vector3, int) pairs of (location, model type)
-	IEnumerator LoadModels(Dictionary<Vector3i, int> modelNames) {		
+	IEnumerator LoadModels(Dictionary<Vector3i, int> models) {		
 		//set all models to be considered for destruction
 		foreach (KeyValuePair<Vector3i, ModelType> model in modelIndex) {
 			// Mark and sweep: entries still false after the loop below are gone from the new model
@@ -126,7 +126,7 @@ public class ChunkLoader : MonoBehaviour {
 		}
 
 		//handle new models
-		foreach (KeyValuePair<Vector3i, int> modelPos in modelNames) {
+		foreach (KeyValuePair<Vector3i, int> modelPos in models) {
 			Vector3i pos = modelPos.Key;
 			int typeIndex = modelPos.Value;
 			Block block = chunk[pos.X, pos.Y, pos.Z];
@@ -143,13 +143,13 @@ public class ChunkLoader : MonoBehaviour {
 					// several frames.
 					yield return null;
 					
-					//3. resurrect a new object
+					//resurrect a new object
 					prevCache.obj = InstantiateModel(typeIndex, pos.X, pos.Y, pos.Z, face);
 					prevCache.typeId = typeIndex;
 					prevCache.face = face;
 				}
 				
-				//4. set
+				//set
 				prevCache.updated = true;
 			}
 			else {
