@@ -240,9 +240,7 @@ public class BehaviourController : BABehaviourLibrary_BehaviourImpl
     /// </summary>
     public BehaveResult InitFlyRandomDirAction(Tree sender, string stringParameter, float maxspeed, IAgent agent, object data)
     {
-    	Vector3 onunitsphere = UnityEngine.Random.onUnitSphere;
-
-    	direction += onunitsphere*1.5f;
+    	direction += UnityEngine.Random.onUnitSphere*1.5f;
     	direction.Normalize();
     	
     	// This caps the climb. The y component is clipped at 0.5 and the vector re-normalized, so
@@ -465,10 +463,10 @@ public class BehaviourController : BABehaviourLibrary_BehaviourImpl
     {
     	// This is the vector from the player to the creature, so the creature faces and runs
     	// directly away.
-    	Vector3 dToP = -player.transform.position + transform.position;
+    	Vector3 awayFromPlayer = -player.transform.position + transform.position;
     	if (!seekUpDown)
-    		dToP.y = 0;
-    	motor.lookat = Quaternion.LookRotation(dToP);
+    		awayFromPlayer.y = 0;
+    	motor.lookat = Quaternion.LookRotation(awayFromPlayer);
     	motor.inputMoveDirection = transform.forward*motor.movement.maxForwardSpeed;
     	return BehaveResult.Running;
     }

@@ -13,7 +13,6 @@ public class QuestEntry : MonoBehaviour
 	{
 		title.text = quest.GetTitle();
 		// The description is always the current step's summary, so the quest needs a step set.
-		var pq = quest.step;
-		description.text = pq.summary();
+		description.text = quest.step.summary();
 	}
 }

@@ -101,8 +101,7 @@ public class TerrainAwareSpawner : MonoBehaviour
     {
         try
         {
-            Vector3 vector = terrain.world.persistence.Load("last.pos");
-            transform.position = vector;
+            transform.position = terrain.world.persistence.Load("last.pos");
             return;
         }
         catch (System.Exception e)
