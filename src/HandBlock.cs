@@ -46,88 +46,88 @@ public class HandBlock : MonoBehaviour {
 		Vector2[] uvs=new Vector2[vertices.Length];
 		
 		//	zmin0		xmin1		ymin2		xmax3	zmax4	ymax5
-		Surface zis=type.GetSurface(0,data);
-		Surface ris=type.GetSurface(1,data);
-		Surface yis=type.GetSurface(2,data);
-		Surface xis=type.GetSurface(3,data);
-		Surface zas=type.GetSurface(4,data);
-		Surface yas=type.GetSurface(5,data);
+		Surface topSurface=type.GetSurface(Side.Top,data);
+		Surface bottomSurface=type.GetSurface(Side.Bottom,data);
+		Surface westSurface=type.GetSurface(Side.West,data);
+		Surface eastSurface=type.GetSurface(Side.East,data);
+		Surface southSurface=type.GetSurface(Side.South,data);
+		Surface northSurface=type.GetSurface(Side.North,data);
 		
-		Rect ruvs=MeshBuilder.textureUv[zis.Texture];		
-		Rect suvs=MeshBuilder.textureUv[ris.Texture];
-		Rect tuvs;
-		Rect uuvs;
-		Rect vuvs;
-		Rect wuvs;
+		Rect rectTop=MeshBuilder.textureUv[topSurface.Texture];		
+		Rect rectBottom=MeshBuilder.textureUv[bottomSurface.Texture];
+		Rect rectWest;
+		Rect rectEast;
+		Rect rectSouth;
+		Rect rectNorth;
 		
 		// These two block types use one fixed texture on four of the faces instead of their
 		// per-face surfaces.
 		if(selected=="Grass"){
-			tuvs=MeshBuilder.textureUv[1];
-			uuvs=MeshBuilder.textureUv[1];
-			vuvs=MeshBuilder.textureUv[1];
-			wuvs=MeshBuilder.textureUv[1];
+			rectWest=MeshBuilder.textureUv[1];
+			rectEast=MeshBuilder.textureUv[1];
+			rectSouth=MeshBuilder.textureUv[1];
+			rectNorth=MeshBuilder.textureUv[1];
 		}else if(selected=="Forgotten Grass"){
-			tuvs=MeshBuilder.textureUv[16];
-			uuvs=MeshBuilder.textureUv[16];
-			vuvs=MeshBuilder.textureUv[16];
-			wuvs=MeshBuilder.textureUv[16];
+			rectWest=MeshBuilder.textureUv[16];
+			rectEast=MeshBuilder.textureUv[16];
+			rectSouth=MeshBuilder.textureUv[16];
+			rectNorth=MeshBuilder.textureUv[16];
 		}else{
-			tuvs=MeshBuilder.textureUv[yis.Texture];
-			uuvs=MeshBuilder.textureUv[xis.Texture];
-			vuvs=MeshBuilder.textureUv[zas.Texture];
-			wuvs=MeshBuilder.textureUv[yas.Texture];
+			rectWest=MeshBuilder.textureUv[westSurface.Texture];
+			rectEast=MeshBuilder.textureUv[eastSurface.Texture];
+			rectSouth=MeshBuilder.textureUv[southSurface.Texture];
+			rectNorth=MeshBuilder.textureUv[northSurface.Texture];
 		}
 		
 		//zmin
-		uvs[0]=new Vector2(ruvs.xMin,ruvs.yMin); 
-		uvs[1]=new Vector2(ruvs.xMin,ruvs.yMax);
-		uvs[2]=new Vector2(ruvs.xMax,ruvs.yMax); 
-		uvs[3]=new Vector2(ruvs.xMax,ruvs.yMin);
+		uvs[0]=new Vector2(rectTop.xMin,rectTop.yMin); 
+		uvs[1]=new Vector2(rectTop.xMin,rectTop.yMax);
+		uvs[2]=new Vector2(rectTop.xMax,rectTop.yMax); 
+		uvs[3]=new Vector2(rectTop.xMax,rectTop.yMin);
 		
-		colors[0]=colors[1]=colors[2]=colors[3]=RYBUtil.ToRGB32(zis.Hue);
+		colors[0]=colors[1]=colors[2]=colors[3]=RYBUtil.ToRGB32(topSurface.Hue);
 		
 		//xmin
-		uvs[4]=new Vector2(suvs.xMin,suvs.yMin); 
-		uvs[5]=new Vector2(suvs.xMin,suvs.yMax);
-		uvs[6]=new Vector2(suvs.xMax,suvs.yMax); 
-		uvs[7]=new Vector2(suvs.xMax,suvs.yMin);
+		uvs[4]=new Vector2(rectBottom.xMin,rectBottom.yMin); 
+		uvs[5]=new Vector2(rectBottom.xMin,rectBottom.yMax);
+		uvs[6]=new Vector2(rectBottom.xMax,rectBottom.yMax); 
+		uvs[7]=new Vector2(rectBottom.xMax,rectBottom.yMin);
 		
-		colors[4]=colors[5]=colors[6]=colors[7]=RYBUtil.ToRGB32(ris.Hue);
+		colors[4]=colors[5]=colors[6]=colors[7]=RYBUtil.ToRGB32(bottomSurface.Hue);
 		
 		//ymin
-		uvs[8]=new Vector2(tuvs.xMin,tuvs.yMin); 
-		uvs[9]=new Vector2(tuvs.xMin,tuvs.yMax);
-		uvs[10]=new Vector2(tuvs.xMax,tuvs.yMax); 
-		uvs[11]=new Vector2(tuvs.xMax,tuvs.yMin);
+		uvs[8]=new Vector2(rectWest.xMin,rectWest.yMin); 
+		uvs[9]=new Vector2(rectWest.xMin,rectWest.yMax);
+		uvs[10]=new Vector2(rectWest.xMax,rectWest.yMax); 
+		uvs[11]=new Vector2(rectWest.xMax,rectWest.yMin);
 		
 		
 		
-		colors[8]=colors[9]=colors[10]=colors[11]=RYBUtil.ToRGB32(yis.Hue);
+		colors[8]=colors[9]=colors[10]=colors[11]=RYBUtil.ToRGB32(westSurface.Hue);
 		
 		//zmax
 		
-		uvs[13]=new Vector2(uuvs.xMin,uuvs.yMin); 
-		uvs[14]=new Vector2(uuvs.xMin,uuvs.yMax);
-		uvs[15]=new Vector2(uuvs.xMax,uuvs.yMax); 
-		uvs[12]=new Vector2(uuvs.xMax,uuvs.yMin);
+		uvs[13]=new Vector2(rectEast.xMin,rectEast.yMin); 
+		uvs[14]=new Vector2(rectEast.xMin,rectEast.yMax);
+		uvs[15]=new Vector2(rectEast.xMax,rectEast.yMax); 
+		uvs[12]=new Vector2(rectEast.xMax,rectEast.yMin);
 		
-		colors[12]=colors[13]=colors[14]=colors[15]=RYBUtil.ToRGB32(xis.Hue);
+		colors[12]=colors[13]=colors[14]=colors[15]=RYBUtil.ToRGB32(eastSurface.Hue);
 		
 		//xmax
-		uvs[17]=new Vector2(vuvs.xMin,vuvs.yMin); 
-		uvs[18]=new Vector2(vuvs.xMin,vuvs.yMax);
-		uvs[19]=new Vector2(vuvs.xMax,vuvs.yMax); 
-		uvs[16]=new Vector2(vuvs.xMax,vuvs.yMin);
-		colors[16]=colors[17]=colors[18]=colors[19]=RYBUtil.ToRGB32(zas.Hue);
+		uvs[17]=new Vector2(rectSouth.xMin,rectSouth.yMin); 
+		uvs[18]=new Vector2(rectSouth.xMin,rectSouth.yMax);
+		uvs[19]=new Vector2(rectSouth.xMax,rectSouth.yMax); 
+		uvs[16]=new Vector2(rectSouth.xMax,rectSouth.yMin);
+		colors[16]=colors[17]=colors[18]=colors[19]=RYBUtil.ToRGB32(southSurface.Hue);
 		
 		//ymax
-		uvs[20]=new Vector2(wuvs.xMin,wuvs.yMin); 
-		uvs[21]=new Vector2(wuvs.xMin,wuvs.yMax);
-		uvs[22]=new Vector2(wuvs.xMax,wuvs.yMax); 
-		uvs[23]=new Vector2(wuvs.xMax,wuvs.yMin);
+		uvs[20]=new Vector2(rectNorth.xMin,rectNorth.yMin); 
+		uvs[21]=new Vector2(rectNorth.xMin,rectNorth.yMax);
+		uvs[22]=new Vector2(rectNorth.xMax,rectNorth.yMax); 
+		uvs[23]=new Vector2(rectNorth.xMax,rectNorth.yMin);
 		
-		colors[20]=colors[21]=colors[22]=colors[23]=RYBUtil.ToRGB32(yas.Hue);
+		colors[20]=colors[21]=colors[22]=colors[23]=RYBUtil.ToRGB32(northSurface.Hue);
 		
 		Debug.Log ("Sent color "+colors[2]);
 		
@@ -158,13 +158,13 @@ public class HandBlock : MonoBehaviour {
 		filter.mesh=makeCube(type,data);
 		
 		// Material choice comes from surface 0. The index must be within materials.
-		Surface top=type.GetSurface(0,data);
-		int texture=top.Material;
+		Surface top=type.GetSurface(Side.Top,data);
+		int materialIndex=top.Material;
 		
-		var mesh=GetComponent<MeshRenderer>();
-		mesh.sharedMaterials[0]=materials[texture];
+		var meshRenderer=GetComponent<MeshRenderer>();
+		meshRenderer.sharedMaterials[0]=materials[materialIndex];
 		
-		mesh.material=materials[texture];
+		meshRenderer.material=materials[materialIndex];
 	}
 
 	void OnDisable()
