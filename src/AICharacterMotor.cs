@@ -53,9 +53,9 @@ public class AICharacterMotor : CharacterMotor {
         // Shifting by LogSize gives chunk coordinates; with LogSize 4, block 37 is chunk 2.
         blockpos=blockpos.ShiftRight(Chunk.LogSize); // move down to get chunk pos.
 
-        var playerPos = chunk.Origin.ShiftRight(Chunk.LogSize);
+        var droppedChunkPos = chunk.Origin.ShiftRight(Chunk.LogSize);
         // Only the motor standing in the dropped chunk removes itself.
-        if (blockpos==playerPos) {
+        if (blockpos==droppedChunkPos) {
             // remove:
             Destroy(gameObject);
         }

@@ -41,8 +41,8 @@ public class BedLocator : MonoBehaviour
         inventory.GameMode();
         // The renamed bed is added as a new entry at the same coordinates; the BedChanged handlers
         // refresh the radar.
-        Bed bed2 = new Bed(bed.coord, bedName.text);
-        terrain.world.AddBed(bed2);
+        Bed renamedBed = new Bed(bed.coord, bedName.text);
+        terrain.world.AddBed(renamedBed);
     }
 
     private void SetSpawnPoint(Vector3i position)
@@ -75,7 +75,7 @@ public class BedLocator : MonoBehaviour
     /// </summary>
     private void UpdateBeds(List<Bed> beds)
     {
-        Dictionary<Bed, RadarPoint> beds2 = new Dictionary<Bed, RadarPoint>();
+        Dictionary<Bed, RadarPoint> newBedPoints = new Dictionary<Bed, RadarPoint>();
         int count = beds.Count;
         int index = 0;
         foreach (Bed bed in beds)
@@ -94,12 +94,12 @@ public class BedLocator : MonoBehaviour
                     // Markers that are still in use are moved to the new map; whatever is left in
                     // bedPoints afterwards belongs to removed beds.
                     bedPoints.Remove(bed);
-                    beds2.Add(bed, point);
+                    newBedPoints.Add(bed, point);
                 }
                 else
                 {
-                    RadarPoint p2 = CreateBedPoint(bed.coord);
-                    beds2.Add(bed, p2);
+                    RadarPoint newPoint = CreateBedPoint(bed.coord);
+                    newBedPoints.Add(bed, newPoint);
                 }
 
                 index++;
@@ -112,7 +112,7 @@ public class BedLocator : MonoBehaviour
         }
 
         // The new map replaces the old one, so next time only markers from this pass are reused.
-        bedPoints = beds2;
+        bedPoints = newBedPoints;
     }
 
     void OnReloadWorld()

@@ -20,7 +20,7 @@ public class BedPoint : RadarPoint
         int offsetX = 0;
         int offsetZ = 0;
 
-        Vector3[] offsets0 = new[]
+        Vector3[] offsets = new[]
         {
             new Vector3(-radius, -radius, 0),
             new Vector3(-radius, radius, 0),
@@ -30,7 +30,7 @@ public class BedPoint : RadarPoint
 
         // For a diagonal, edge midpoints replace the corners, giving a diamond so the arrow points
         // into the corner.
-        Vector3[] offsets1 = new[]
+        Vector3[] diamondOffsets = new[]
         {
             new Vector3(-radius, 0, 0),
             new Vector3(0, radius, 0),
@@ -94,7 +94,7 @@ public class BedPoint : RadarPoint
         }
         if (offsetX != 0 && offsetZ != 0)
         {
-            offsets0 = offsets1;
+            offsets = diamondOffsets;
         }
 
         // Inside the square, an arrow is shown only when the height difference is above
@@ -120,7 +120,7 @@ public class BedPoint : RadarPoint
         for (int i = 0; i < 4; ++i)
         {
             // Masking with 3 wraps the rotated index: angle 3 and i 2 picks offset 1.
-            vertices.Add(offset + offsets0[(i+angle)&3]);
+            vertices.Add(offset + offsets[(i+angle)&3]);
         }
 
         uv.Add(new Vector2(resultUv.xMin, resultUv.yMin));

@@ -73,20 +73,20 @@ public class Boat : MonoBehaviour {
 	/// </summary>
 	void LateUpdate ()
 	{
-		Vector3 x = Vector3.zero;
+		Vector3 targetPos = Vector3.zero;
 	
 		if(useSmoothing) {
-			x.x = Mathf.SmoothDamp(player.position.x, t.position.x, ref velocity.x, SMOOTH_TIME);
-			x.y = Mathf.SmoothDamp(player.position.y, t.position.y + offset,  ref velocity.y, SMOOTH_TIME);
-			x.z = Mathf.SmoothDamp(player.position.z, t.position.z, ref velocity.z, SMOOTH_TIME);
+			targetPos.x = Mathf.SmoothDamp(player.position.x, t.position.x, ref velocity.x, SMOOTH_TIME);
+			targetPos.y = Mathf.SmoothDamp(player.position.y, t.position.y + offset,  ref velocity.y, SMOOTH_TIME);
+			targetPos.z = Mathf.SmoothDamp(player.position.z, t.position.z, ref velocity.z, SMOOTH_TIME);
 		}
 		else {
-			x.x = t.position.x;
-			x.y = t.position.y+offset;
-			x.z = t.position.z;
+			targetPos.x = t.position.x;
+			targetPos.y = t.position.y+offset;
+			targetPos.z = t.position.z;
 		}
 
-		player.transform.position = Vector3.Slerp(player.transform.position, x, Time.time);
+		player.transform.position = Vector3.Slerp(player.transform.position, targetPos, Time.time);
 
 		// Turning resets the countdown. Once turning stops it runs down to 0. Only then, with boat
 		// input of at least 0.1 squared, does the player's facing ease toward the boat's. Example:

@@ -67,11 +67,11 @@ public class DayTimeManager : MonoBehaviour
 		IChunkGenerator generator = worldLoader.generator;
 
 		int playerX = Mathf.FloorToInt(player.position.x);
-		int playerY = Mathf.FloorToInt(player.position.z);
+		int playerZ = Mathf.FloorToInt(player.position.z);
 		
-		float playerHeight = generator.GetTerrainHeight(playerX, playerY);
+		float terrainHeight = generator.GetTerrainHeight(playerX, playerZ);
 		
-		return player.position.y - playerHeight;
+		return player.position.y - terrainHeight;
     }
 
 
@@ -97,7 +97,7 @@ public class DayTimeManager : MonoBehaviour
 		
 		// Keep the previous frame's time so the 5 o'clock crossing below fires on exactly one
 		// frame.
-		float currentTime = this.time;
+		float previousTime = this.time;
 
 		if(!exploringMode)
 		{
@@ -187,7 +187,7 @@ public class DayTimeManager : MonoBehaviour
 			foreach(Material groundMaterial in groundMaterials)
 				groundMaterial.SetColor("_SunLight", sunLight);
 
-		float lastDayTime   = (currentTime - Mathf.FloorToInt(currentTime)) * 24;
+		float lastDayTime   = (previousTime - Mathf.FloorToInt(previousTime)) * 24;
 		float currentDayTime = (time - Mathf.FloorToInt(time)) * 24;
 		
 		if(lastDayTime < 5 && currentDayTime >= 5)
@@ -197,13 +197,13 @@ public class DayTimeManager : MonoBehaviour
 				playerObj.SendMessage("MorningSounds", SendMessageOptions.DontRequireReceiver);
 		}
 
-		float playerY = PlayerAltitude();
+		float altitude = PlayerAltitude();
 
-		bool isNight = (timeInHours >= 4 && timeInHours < 22 && playerY > -20 && playerY < 40);
+		bool hideNightEffect = (timeInHours >= 4 && timeInHours < 22 && altitude > -20 && altitude < 40);
 				
 		// Toggle only when the state differs, so the call is not repeated every frame.
-		if(nightEffect != null && nightEffect.active == isNight)
-			nightEffect.SetActiveRecursively(!isNight);
+		if(nightEffect != null && nightEffect.active == hideNightEffect)
+			nightEffect.SetActiveRecursively(!hideNightEffect);
 	}
 		
 	public int daysPassed

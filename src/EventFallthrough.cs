@@ -66,12 +66,12 @@ public class EventFallthrough : MonoBehaviour {
 		// of the player.
 		if(go.tag=="InventorySlot")
 		{
-			UIItemSlot item=go.GetComponent<UIItemSlot>();
+			UIItemSlot slot=go.GetComponent<UIItemSlot>();
 			InvGameItem iitem= UIItemSlot.GetDraggedItem();
 			if(iitem!=null)
 			{
 				if(iitem.baseItem.collectable) {
-					item.DropOnDesktop();
+					slot.DropOnDesktop();
 					if(iitem.baseItem.loot!=null)
 					{
 						//instantiate loot at player's position and forward

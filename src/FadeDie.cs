@@ -11,9 +11,9 @@ public class FadeDie : MonoBehaviour
     /// </summary>
     public static void DoFade(Color color, float fadeLength)
     {
-        Texture2D texture2D = new Texture2D(1, 1);
-        texture2D.SetPixel(0, 0, color);
-        texture2D.Apply();
+        Texture2D texture = new Texture2D(1, 1);
+        texture.SetPixel(0, 0, color);
+        texture.Apply();
         fade = new GameObject("Fade");
         fade.tag = "Fade";
         fade.layer = 24;
@@ -22,7 +22,7 @@ public class FadeDie : MonoBehaviour
         // GUITexture positions are in viewport units, so 0.5, 0.5 centres it; z 1000 places it
         // above GUITextures with lower z.
         fade.transform.position = new Vector3(0.5f, 0.5f, 1000f);
-        fade.GetComponent<GUITexture>().texture = texture2D;
+        fade.GetComponent<GUITexture>().texture = texture;
         FadeDie fadeDie = fade.GetComponent<FadeDie>();
         fadeDie.StartCoroutine(fadeDie.DoFade(fadeLength));
     }

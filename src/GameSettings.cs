@@ -245,9 +245,9 @@ public class GameSettings : MonoBehaviour {
     }
 
     void DragSensivity(float mStepValue) {
-        Vector2 zero = new Vector2(mStepValue, mStepValue);
+        Vector2 sensitivity = new Vector2(mStepValue, mStepValue);
         foreach (TouchLook mouse in touchLook) {
-            mouse.smoother.MouseSensitivity = zero;
+            mouse.smoother.MouseSensitivity = sensitivity;
         }
     }
 

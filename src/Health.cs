@@ -146,8 +146,8 @@ public class Health : MonoBehaviour {
 			objSpawn.BroadcastMessage("killEnemy",SpawnerID);
 	}
 	
-	void setName(int sName){							//spawner ID tag
-		SpawnerID = sName;
+	void setName(int spawnerId){							//spawner ID tag
+		SpawnerID = spawnerId;
 	}
 	
 	void Scared(bool isTrue){							//status of NPC near player or not

@@ -73,23 +73,23 @@ public abstract class InputLook : MonoBehaviour {
 			rotationY = Mathf.Clamp (rotationY, minimumY, maximumY);
 			
 			// CameraTilt Effect
-			float camera = Mathf.Clamp(-mouseDelta.x * cameraAmount, -cameraMaxAmount, cameraMaxAmount);
-			Quaternion tiltOn = Quaternion.Euler(0, 0, camera);
+			float tiltAngle = Mathf.Clamp(-mouseDelta.x * cameraAmount, -cameraMaxAmount, cameraMaxAmount);
+			Quaternion tiltOn = Quaternion.Euler(0, 0, tiltAngle);
 			Quaternion tiltOff = Quaternion.Euler(0, 0, 0);
 			
-			Quaternion powerI = Quaternion.Euler(0, 0, transform.localEulerAngles.z);
+			Quaternion currentRoll = Quaternion.Euler(0, 0, transform.localEulerAngles.z);
 			// Each frame eases the current roll toward its target by deltaTime * cameraSmooth, so
 			// it settles instead of snapping; tiltEffect picks leaning or levelling.
-			Quaternion tempI = Quaternion.Lerp(powerI, tiltOn, Time.deltaTime * cameraSmooth);
-			Quaternion powerII = Quaternion.Euler(-rotationY, transform.localEulerAngles.y, 0) * tempI;
+			Quaternion tiltedRoll = Quaternion.Lerp(currentRoll, tiltOn, Time.deltaTime * cameraSmooth);
+			Quaternion tiltedRotation = Quaternion.Euler(-rotationY, transform.localEulerAngles.y, 0) * tiltedRoll;
 			
-			Quaternion tempII = Quaternion.Slerp(powerI, tiltOff, Time.deltaTime * cameraSmooth);
-			Quaternion powerIII = Quaternion.Euler(-rotationY, transform.localEulerAngles.y, 0) * tempII;
+			Quaternion levelledRoll = Quaternion.Slerp(currentRoll, tiltOff, Time.deltaTime * cameraSmooth);
+			Quaternion levelledRotation = Quaternion.Euler(-rotationY, transform.localEulerAngles.y, 0) * levelledRoll;
 			
 			if(tiltEffect){
-				transform.localRotation = powerII;
+				transform.localRotation = tiltedRotation;
 			}else{
-				transform.localRotation = powerIII;
+				transform.localRotation = levelledRotation;
 			}
 		}
 		

@@ -73,8 +73,8 @@ public class ItemMotor : MonoBehaviour
 			// Drag grows with how far the squared speed exceeds the limit; at speed 2 with limit
 			// 1, excess is 3 and drag is -velocity times 0.9 per second.
 			if (excess > 0) {
-				Vector3 friction1 = -velocity * excess * waterFriction;
-				velocity = velocity + friction1 * Time.deltaTime;
+				Vector3 waterDrag = -velocity * excess * waterFriction;
+				velocity = velocity + waterDrag * Time.deltaTime;
 			}
 				
 							
@@ -82,11 +82,11 @@ public class ItemMotor : MonoBehaviour
 			// apply some friction when on ground
 			grounded = true;
 			
-			Vector3 friction2 = 
+			Vector3 groundFriction = 
 				new Vector3 (-velocity.x, 0, -velocity.z) * friction;
 			;
 			
-			velocity = velocity + friction2 * Time.deltaTime;
+			velocity = velocity + groundFriction * Time.deltaTime;
 			
 			// also tuck velocity into 0 when it is very low so that player won't slide
 			if (velocity.sqrMagnitude < 1) {

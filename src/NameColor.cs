@@ -4,15 +4,15 @@ using UnityEngine;
 /// Recolours this label to angryNameColor when a ChangeNameColor message arrives.
 /// </summary>
 public class NameColor : MonoBehaviour {
-	private UILabel name;
+	private UILabel nameLabel;
 	public Color angryNameColor;
 	
 	void Start () {
 		// Needs a UILabel on this same object.
-		name = GetComponent<UILabel>();
+		nameLabel = GetComponent<UILabel>();
 	}
 	
 	void ChangeNameColor() {
-		name.color = angryNameColor;
+		nameLabel.color = angryNameColor;
 	}
 }

@@ -16,9 +16,9 @@ public class OrientedPlacer : Placer {
 		{
 			selectedFace=4;
 		}
-		byte face=RYBUtil.setFace(block.data,selectedFace);
+		byte data=RYBUtil.setFace(block.data,selectedFace);
 		
-		block=new Block(block.type,face,block.light);
+		block=new Block(block.type,data,block.light);
 
 		world[placePos.X, placePos.Y, placePos.Z] = block;
 	}

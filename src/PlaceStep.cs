@@ -23,9 +23,9 @@ public class PlaceStep : Step
 	bool stepActivated = false;
 	public override bool IsCompleted()
 	{
-		foreach( RequiredBlock foo in requiredBlock )
+		foreach( RequiredBlock required in requiredBlock )
 		{
-			if( foo.completed < foo.total )
+			if( required.completed < required.total )
 			{
 				return false;
 			}
@@ -35,17 +35,17 @@ public class PlaceStep : Step
 	public override string summary()
 	{
 		var str = new StringBuilder();
-		foreach( var foo in requiredBlock )
+		foreach( var required in requiredBlock )
 		{
-			if( foo.total > foo.completed )
+			if( required.total > required.completed )
 			{
 				var fmt = Language.Get( "Place_Incomplete", "Quests" );
-				str.AppendFormat( fmt, Language.Get( foo.name ), foo.completed, foo.total );
+				str.AppendFormat( fmt, Language.Get( required.name ), required.completed, required.total );
 			}
 			else
 			{
 				var fmt = Language.Get( "Place_Complete", "Quests" );
-				str.AppendFormat( fmt, Language.Get( foo.name ), foo.completed, foo.total );
+				str.AppendFormat( fmt, Language.Get( required.name ), required.completed, required.total );
 			}
 			str.Append( "\n" );
 		}

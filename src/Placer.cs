@@ -237,21 +237,21 @@ public class Placer : MonoBehaviour
         this.forMe = false;
     }
 
-    float mousePressed;
+    float mouseUpTime;
     private void Update()
     {
         if (Screen.lockCursor && highlight)
         {
             Vector3 pos = playerCamera.position;
             Vector3 dir = playerCamera.forward;
-            // mousePressed is the last time the button was up. After 0.2 s of holding, the
+            // mouseUpTime is the last time the button was up. After 0.2 s of holding, the
             // highlight stops following the view.
             if (!Input.GetMouseButton(0))
             {
-                mousePressed = Time.time;
+                mouseUpTime = Time.time;
             }
 
-            if (Time.time - mousePressed > 0.2)
+            if (Time.time - mouseUpTime > 0.2)
             {
                 return;
             }

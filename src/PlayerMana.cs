@@ -66,13 +66,13 @@ public class PlayerMana : MonoBehaviour {
         if (curMana < 0) {
             curMana = 0;
         }
-        float maxManai = maxMana;
-        if (maxManai < 1f) {
-            maxManai = 1f;
+        float maxMp = maxMana;
+        if (maxMp < 1f) {
+            maxMp = 1f;
         }
         // Maps mana to 0..10 icons, e.g. 30 of 100 lights icons 0..3; manaIcons needs at least 10
         // entries.
-        int idx = (int)(curMana * 10 / maxManai);
+        int idx = (int)(curMana * 10 / maxMp);
         for (var i = 0; i < 10; i++) {
             manaIcons [i].SetActiveRecursively (i <= idx);
         }

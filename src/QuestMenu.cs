@@ -32,8 +32,8 @@ public class QuestMenu : MonoBehaviour
         {
             if (!action.IsAvailabel())
                 continue;
-            GameObject gameObject = Instantiate(template) as GameObject;
-            Transform t = gameObject.transform;
+            GameObject row = Instantiate(template) as GameObject;
+            Transform t = row.transform;
             t.parent = me;
             // Rows stack downward from the top-left padding, centred in a spacing-sized cell; with
             // padding 10 and spacing 1.2 the third row sits at y = -10 - 2.5*1.2 = -13.
@@ -41,7 +41,7 @@ public class QuestMenu : MonoBehaviour
             t.localRotation = Quaternion.identity;
             t.localScale = Vector3.one;
 
-            UILabel label = gameObject.GetComponentInChildren<UILabel>();
+            UILabel label = row.GetComponentInChildren<UILabel>();
             // A missing translation falls back to the raw key so the row never shows empty.
             string text = Language.Get(action.text, "Quests", this);
             if (text == null)
@@ -51,7 +51,7 @@ public class QuestMenu : MonoBehaviour
             }
             label.text = text;
             
-            QuestMenuItem item = gameObject.GetComponent<QuestMenuItem>();
+            QuestMenuItem item = row.GetComponent<QuestMenuItem>();
             item.action = action;
             
             ++matches;

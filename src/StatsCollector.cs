@@ -53,7 +53,7 @@ public class StatsCollector : MonoBehaviour
         string maxHpValue = health.maxHealth.ToString("F1");
         string maxBreathValue = health.maxBreath.ToString("F1");
         string manaValue = mana.curMana.ToString("F1");
-        string mamanaValue = mana.maxMana.ToString("F1");
+        string maxManaValue = mana.maxMana.ToString("F1");
         string flySpeedValue = motor._flySpeed.ToString("F1");
         // Only the first entry is shown, so this array must not be empty; SwordAttackLevelUp
         // raises every entry by the same amount.
@@ -62,7 +62,7 @@ public class StatsCollector : MonoBehaviour
         string BowAttackValue = arrow.damage.ToString("F1");
         // Shows the loot distance with equipment applied, which can be higher than the capped base
         // value.
-        string BreaksizeValue = colliderSize.ToString("F1");
+        string LootDistanceValue = colliderSize.ToString("F1");
         string WalkspeedValue = motor._maxForwardSpeed.ToString("F1");
         string ShootpowerValue = bow.force.ToString("F1");
 
@@ -72,13 +72,13 @@ public class StatsCollector : MonoBehaviour
         experienceStats.text = Language.Get("Experience") + " [00FF00]" + experience.curExp + " / " + experience.maxExp;
         healthStats.text = Language.Get("Health") + " [00FF00]" + hpValue + " / " + maxHpValue + " [FF0000] " + Language.Get("Click_For_Hint");
         breathStats.text = Language.Get("Breath") + " [00FF00]" + maxBreathValue + " [FF0000] " + Language.Get("Click_For_Hint");
-        manaStats.text = Language.Get("Mana") + " [00FF00]" + manaValue + " / " + mamanaValue + " [FF0000] " + Language.Get("Click_For_Hint");
+        manaStats.text = Language.Get("Mana") + " [00FF00]" + manaValue + " / " + maxManaValue + " [FF0000] " + Language.Get("Click_For_Hint");
         flySpeedStats.text = Language.Get("Fly_Speed") + " [00FF00]" + flySpeedValue + " [FF0000] " + Language.Get("Click_For_Hint");
         swordAttackStats.text = Language.Get("Sword_Damage") + " [00FF00]" + SwordAttackValue + " [FF0000] " + Language.Get("Click_For_Hint");
         magicAttackStats.text = Language.Get("Magic_Damage") + " [00FF00]" + MagicAttackValue + " [FF0000] " + Language.Get("Click_For_Hint");
         bowAttackStats.text = Language.Get("Arrow_Damage") + " [00FF00]" + BowAttackValue + " [FF0000] " + Language.Get("Click_For_Hint");
         skillPointsStats.text = Language.Get("Skill_Points") + " [00FF00]" + experience.skillPoints;
-        lootStats.text = Language.Get("Loot_Distance") + " [00FF00]" + BreaksizeValue + " [FF0000] " + Language.Get("Click_For_Hint");
+        lootStats.text = Language.Get("Loot_Distance") + " [00FF00]" + LootDistanceValue + " [FF0000] " + Language.Get("Click_For_Hint");
         controlStats.text = Language.Get("Walk_Speed") + " [00FF00]" + WalkspeedValue + " [FF0000] " + Language.Get("Click_For_Hint");
         bowStats.text = Language.Get("Bow_Shoot_Force") + " [00FF00]" + ShootpowerValue + " [FF0000] " + Language.Get("Click_For_Hint");
         daysPassed.text = Language.Get("Days_Passed") + " [00FF00]" + time.daysPassed;

@@ -59,10 +59,10 @@ public class WorldManager : MonoBehaviour
 	}
 
 	public IWorldPersistence Create(string name, string seed, string mode){
-		var memoryWorldPersistence = FSWorldPersistence.Create(Folder(name), seed);
+		var persistence = FSWorldPersistence.Create(Folder(name), seed);
 		// "mode" is the key that exploringMode compares with "Exploring".
-		memoryWorldPersistence.Save("mode", mode);
-		return memoryWorldPersistence; 
+		persistence.Save("mode", mode);
+		return persistence; 
 	}
 
 	public IWorldPersistence Load(string name)
