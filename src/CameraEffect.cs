@@ -157,7 +157,7 @@ public class CameraEffect : MonoBehaviour {
 
     /// <summary>
     /// This part of camera kneeling is called when starting to fall, 
-    /// and when hitting ground using Detect() above
+    /// and when hitting ground using DetectFallingImpact() above
     /// </summary>
     public void ApplyFallImpact(float impact)
     {
