@@ -45,7 +45,6 @@ public class HandBlock : MonoBehaviour {
 		
 		Vector2[] uvs=new Vector2[vertices.Length];
 		
-		//	zmin0		xmin1		ymin2		xmax3	zmax4	ymax5
 		Surface topSurface=type.GetSurface(Side.Top,data);
 		Surface bottomSurface=type.GetSurface(Side.Bottom,data);
 		Surface westSurface=type.GetSurface(Side.West,data);
@@ -79,7 +78,7 @@ public class HandBlock : MonoBehaviour {
 			rectNorth=MeshBuilder.textureUv[northSurface.Texture];
 		}
 		
-		//zmin
+		//ymax
 		uvs[0]=new Vector2(rectTop.xMin,rectTop.yMin); 
 		uvs[1]=new Vector2(rectTop.xMin,rectTop.yMax);
 		uvs[2]=new Vector2(rectTop.xMax,rectTop.yMax); 
@@ -87,7 +86,7 @@ public class HandBlock : MonoBehaviour {
 		
 		colors[0]=colors[1]=colors[2]=colors[3]=RYBUtil.ToRGB32(topSurface.Hue);
 		
-		//xmin
+		//ymin
 		uvs[4]=new Vector2(rectBottom.xMin,rectBottom.yMin); 
 		uvs[5]=new Vector2(rectBottom.xMin,rectBottom.yMax);
 		uvs[6]=new Vector2(rectBottom.xMax,rectBottom.yMax); 
@@ -95,7 +94,7 @@ public class HandBlock : MonoBehaviour {
 		
 		colors[4]=colors[5]=colors[6]=colors[7]=RYBUtil.ToRGB32(bottomSurface.Hue);
 		
-		//ymin
+		//zmin
 		uvs[8]=new Vector2(rectWest.xMin,rectWest.yMin); 
 		uvs[9]=new Vector2(rectWest.xMin,rectWest.yMax);
 		uvs[10]=new Vector2(rectWest.xMax,rectWest.yMax); 
@@ -114,14 +113,14 @@ public class HandBlock : MonoBehaviour {
 		
 		colors[12]=colors[13]=colors[14]=colors[15]=RYBUtil.ToRGB32(eastSurface.Hue);
 		
-		//xmax
+		//xmin
 		uvs[17]=new Vector2(rectSouth.xMin,rectSouth.yMin); 
 		uvs[18]=new Vector2(rectSouth.xMin,rectSouth.yMax);
 		uvs[19]=new Vector2(rectSouth.xMax,rectSouth.yMax); 
 		uvs[16]=new Vector2(rectSouth.xMax,rectSouth.yMin);
 		colors[16]=colors[17]=colors[18]=colors[19]=RYBUtil.ToRGB32(southSurface.Hue);
 		
-		//ymax
+		//xmax
 		uvs[20]=new Vector2(rectNorth.xMin,rectNorth.yMin); 
 		uvs[21]=new Vector2(rectNorth.xMin,rectNorth.yMax);
 		uvs[22]=new Vector2(rectNorth.xMax,rectNorth.yMax); 
